@@ -1159,18 +1159,16 @@ namespace Apollo
         /// <summary>
         /// The Apollo/SdeX - DB-Types
         /// </summary>
-        public static Array ApolloIntDBType = Enum.GetValues(typeof(ApolloDBType));
+        public static Array ApolloIntDBType = new ApolloDBType[] { ApolloDBType.Character, ApolloDBType.Numeric, ApolloDBType.Date, ApolloDBType.Float, ApolloDBType.Integer, ApolloDBType.Boolean, ApolloDBType.Memo, ApolloDBType.Blob };
 
         /// <summary>
         /// Converts an Apollo column type to the matching DbType
         /// </summary>
         public static DbType ApolloDBTypeToDbType(ApolloDBType type)
         {
-            // The lookup is positional. VDBTypes[i] pairs with the i-th value that Enum.GetValues
-            // returns, and that list is sorted by numeric value, not by declaration order. Adding
-            // or reordering ApolloDBType members therefore needs a matching change to VDBTypes. A
-            // value not found gives index -1, and indexing with it throws
-            // IndexOutOfRangeException.
+            // The lookup is positional. VDBTypes[i] pairs with ApolloIntDBType[i], which lists the
+            // types in the order VDBTypes is written in. A value not found gives index -1, and
+            // indexing with it throws IndexOutOfRangeException.
             return VDBTypes[Array.IndexOf(ApolloIntDBType, type)];
         }
 

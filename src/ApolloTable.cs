@@ -550,19 +550,17 @@ namespace Apollo
 		}
 		
 		/// <summary>
-		/// Unlike CreateNew, this calls GetFocus first, so it throws unless a table is already
-		/// open. The returned area is not stored in workArea.
+		/// Like CreateNew, the returned area is stored as this table's work area without calling
+		/// GetFocus.
 		/// </summary>
 		public short CreateNewEx(string filename, string alias, ApolloTableType rdeType, short numFields, ApolloCommitLevel commitLevel)
 		{
 			lock(SyncRoot)
 			{
-				GetFocus();
-			
 				if(accessMethod == ApolloAccessMethod.Local)
-					return ApolloAPI.sx_CreateNewEx(filename, alias, (short)rdeType, numFields, (int)commitLevel);
+					return workArea = ApolloAPI.sx_CreateNewEx(filename, alias, (short)rdeType, numFields, (int)commitLevel);
 				else
-					return ApolloAPI.vs_CreateNewEx(filename, alias, (short)rdeType, numFields, (int)commitLevel);
+					return workArea = ApolloAPI.vs_CreateNewEx(filename, alias, (short)rdeType, numFields, (int)commitLevel);
 			}
 		}
 		
@@ -2353,7 +2351,7 @@ namespace Apollo
 		/// A nonzero work area means the table is already open, so the existing handle is returned
 		/// and the engine is not called again. Locally, the full path is databaseName followed by
 		/// tableName, so databaseName must end with a separator, for example "C:\\data\\" plus
-		/// "CUST.DBF". When the file is missing, workArea stays 0 and 0 is returned.
+		/// "CUST.DBF". When the file is missing, an InvalidOperationException is thrown.
 		/// </summary>
 		public short Open()
 		{
@@ -2374,7 +2372,7 @@ namespace Apollo
 					}
 					else
 					{
-						System.InvalidOperationException ex = new
+						throw new
 							InvalidOperationException("Table " + tableName + " does not exist in " + databaseName);
 					}
 		

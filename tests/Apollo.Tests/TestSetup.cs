@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Text;
 using Xunit;
 
 // The engine keeps one selected work area for the whole process.
@@ -15,6 +16,15 @@ namespace Apollo.Tests
 			string dir = Path.Combine(Path.GetTempPath(), "apollo-" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(dir);
 			return dir + Path.DirectorySeparatorChar;
+		}
+
+		/// <summary>The NAME field of the visible records, from the top, in the controlling order.</summary>
+		public static string Walk(ApolloTable t)
+		{
+			StringBuilder names = new StringBuilder();
+			for(t.GoTop(); !t.EOF(); t.Skip())
+				names.Append(t.GetString("NAME")).Append(' ');
+			return names.ToString().TrimEnd();
 		}
 	}
 }
