@@ -109,7 +109,7 @@ namespace Apollo
 				connection.ApolloDatabase.DropQuery(query);
 				throw;
 			}
-			return new ApolloDataReader(query, connection.ApolloDatabase);
+			return new ApolloDataReader(query, connection.ApolloDatabase, (behavior & CommandBehavior.CloseConnection) != 0 ? connection : null);
 		}
 
 		/// <summary>Runs a statement that returns no rows; returns the number of rows changed.</summary>

@@ -43,6 +43,9 @@ namespace Apollo
 
 				DbConnectionStringBuilder builder = new DbConnectionStringBuilder();
 				builder.ConnectionString = value ?? "";
+				// A new string replaces all the settings: keys it leaves out take their defaults.
+				database.AccessMethod = ApolloAccessMethod.Local;
+				database = new ApolloDatabase(this);
 				object v;
 				if (builder.TryGetValue("Data Source", out v))
 					database.Database = v.ToString();

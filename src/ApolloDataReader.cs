@@ -10,14 +10,17 @@ namespace Apollo
 	{
 		private ApolloSQLQuery query;
 		private ApolloDatabase database;
+		private ApolloConnection closeConnection;
 		private ApolloColumn[] columns;
 		private bool started;
 		private bool closed;
 
-		internal ApolloDataReader(ApolloSQLQuery query, ApolloDatabase database)
+		/// <summary>closeConnection: the connection that closing the reader closes, or null.</summary>
+		internal ApolloDataReader(ApolloSQLQuery query, ApolloDatabase database, ApolloConnection closeConnection)
 		{
 			this.query = query;
 			this.database = database;
+			this.closeConnection = closeConnection;
 			columns = new ApolloColumn[query.FieldCount];
 			for (int i = 0; i < columns.Length; i++)
 			{
@@ -46,6 +49,10 @@ namespace Apollo
 			{
 				database.DropQuery(query);
 				closed = true;
+				if (closeConnection != null)
+				{
+					closeConnection.Close();
+				}
 			}
 		}
 
@@ -107,8 +114,8 @@ namespace Apollo
 		}
 
 		/// <summary>
-		/// One row per column: name, ordinal, size, .NET type, Apollo type, and whether it allows
-		/// NULL.
+		/// One row per column: name, ordinal, size (a memo's has no limit), .NET type, Apollo type,
+		/// and whether it allows NULL.
 		/// </summary>
 		public DataTable GetSchemaTable()
 		{
@@ -121,7 +128,7 @@ namespace Apollo
 			table.Columns.Add("AllowDBNull", typeof(bool));
 			for (int i = 0; i < columns.Length; i++)
 			{
-				table.Rows.Add(columns[i].Name, i, columns[i].DataSize, columns[i].Type, (int)columns[i].ApolloDBType, true);
+				table.Rows.Add(columns[i].Name, i, columns[i].ApolloDBType == ApolloDBType.Memo ? int.MaxValue : columns[i].DataSize, columns[i].Type, (int)columns[i].ApolloDBType, true);
 			}
 			return table;
 		}

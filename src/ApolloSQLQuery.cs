@@ -11,6 +11,7 @@ namespace Apollo
 	{
 		private ApolloDatabase database;
 		private int queryID;
+		private bool freed;
 
 		public ApolloSQLQuery(ApolloDatabase database)
 		{
@@ -54,15 +55,21 @@ namespace Apollo
 
 			ApolloAPI.vs_sql_UnInitQuery(queryID);
 			queryID = 0;
+			freed = true;
 		}
 
 		/// <summary>
 		/// The native query id; a query made while the connection was already open creates itself here.
+		/// Once freed (its reader or connection closed), only the database's open makes it again.
 		/// </summary>
 		private int ID
 		{
 			get
 			{
+				if (freed && queryID == 0)
+				{
+					throw new InvalidOperationException("The query is closed");
+				}
 				CreateQuery();
 				return queryID;
 			}
@@ -79,9 +86,9 @@ namespace Apollo
 				ApolloAPI.vs_sql_SetParamNull(ID, name);
 			else if (value is string)
 				ApolloAPI.vs_sql_SetParamString(ID, name, (string)value);
-			else if (value is short || value is int || value is long)
+			else if (value is short || value is int || (value is long && (long)value == (int)(long)value))
 				ApolloAPI.vs_sql_SetParamInteger(ID, name, Convert.ToInt32(value));
-			else if (value is double || value is float || value is decimal)
+			else if (value is double || value is float || value is decimal || value is long)
 				ApolloAPI.vs_sql_SetParamFloat(ID, name, Convert.ToDouble(value));
 			else if (value is bool)
 				ApolloAPI.vs_sql_SetParamBoolean(ID, name, (bool)value);

@@ -743,7 +743,7 @@ void field_value(Area *area, const unsigned char *buffer, Field *field, Value *o
 		case 'M': case 'G':
 			out->type = 'C';
 			out->text = (char *)memo_read(area, buffer, field, &length);
-			out->length = strlen(out->text);
+			out->length = length;
 			break;
 		default:
 			out->type = 'C';
@@ -783,7 +783,8 @@ static void format_number(const Field *field, double value, char *out)
 	int decimals = field->decimals;
 	if(decimals > 0 && decimals >= field->length - 1)
 		decimals = field->length > 2 ? field->length - 2 : 0;
-	snprintf(text, sizeof text, "%*.*f", field->length, decimals, value);
+	value = round(value * pow(10, decimals)) / pow(10, decimals);	/* halves away from zero, as xBase rounds */
+	snprintf(text, sizeof text, "%*.*f", field->length, decimals, value == 0 ? 0 : value);
 	if((int)strlen(text) > field->length)
 		memset(text, '*', field->length);
 	memcpy(out, text, field->length);

@@ -237,7 +237,8 @@ static int function_call(Parser *parser, const char *name, Value *args, int coun
 		}
 		if(width < 1 || width > 40 || decimals < 0 || decimals > 20)
 			return -1;
-		n = snprintf(buffer, sizeof buffer, "%*.*f", width, decimals, a[0].number);
+		a[0].number = round(a[0].number * pow(10, decimals)) / pow(10, decimals);	/* halves away from zero */
+		n = snprintf(buffer, sizeof buffer, "%*.*f", width, decimals, a[0].number == 0 ? 0 : a[0].number);
 		if(n > width)
 			memset(buffer, '*', n = width);
 		set_text(out, buffer, n);
@@ -375,6 +376,8 @@ static int parse_primary(Parser *parser, Value *out)
 		char *end;
 
 		set_number(out, strtod(p, &end));
+		if(end[-1] == '.' && isalpha((unsigned char)*end))
+			end--;	/* 30.AND. : the dot starts the operator */
 		parser->p = end;
 		return 0;
 	}

@@ -122,7 +122,7 @@ static Order *order_by_tag(Area *area, const char *tag)
 	if(!tag || !*tag)
 		return controlling(area);
 	for(i = 0; i < area->ordercount; i++)
-		if(!strcasecmp(area->orders[i]->tag, tag))
+		if(!strncasecmp(area->orders[i]->tag, tag, 10))
 			return area->orders[i];
 	return NULL;
 }
@@ -640,7 +640,7 @@ void order_rebuild(Area *area)
 
 void order_close_all(Area *area)
 {
-	int i;
+	int i, a;
 
 	orders_close(area, NULL);
 	free(area->filter);
@@ -654,6 +654,16 @@ void order_close_all(Area *area)
 	for(i = 0; i < area->relationcount; i++)
 		free(area->relationexpression[i]);
 	area->relationcount = 0;
+	/* the relations into this area end with it, so a table opened there later is not moved */
+	for(a = 1; a <= MAX_AREAS; a++)
+		for(i = areas[a].relationcount - 1; i >= 0; i--)
+			if(areas[a].relationchild[i] == area_number(area))
+			{
+				free(areas[a].relationexpression[i]);
+				areas[a].relationcount--;
+				areas[a].relationchild[i] = areas[a].relationchild[areas[a].relationcount];
+				areas[a].relationexpression[i] = areas[a].relationexpression[areas[a].relationcount];
+			}
 	area->ryofilter = 0;
 	for(i = 1; i < MAX_RYO; i++)
 		if(ryos[i].used && ryos[i].area == area_number(area))
@@ -898,7 +908,7 @@ API short sx_TagArea(const char *cpTagName)
 	int i;
 
 	for(i = 0; area && cpTagName && i < area->ordercount; i++)
-		if(!strcasecmp(area->orders[i]->tag, cpTagName))
+		if(!strncasecmp(area->orders[i]->tag, cpTagName, 10))
 			return i + 1;
 	return 0;
 }

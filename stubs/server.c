@@ -78,6 +78,7 @@ const char *sx_GetMemo(const char *cpFieldName, short LineWidth);
 int sx_GetQueryBit(int lRecNum);
 void sx_GetRecord(unsigned char *cpRecord);
 const char *sx_GetScope(short iWhichScope);
+const char *sx_GetTrimString(const char *cpFieldName);
 void sx_GetUDFPath(const char *cpTagName, short uiMaxPathLen);
 void sx_Go(int lRecNum);
 void sx_GoBottom(void);
@@ -925,17 +926,19 @@ API void vs_Zap(void)
 	sx_Zap();
 }
 
-/* The padded field value: the raw field text, at most len chars and a NUL; returns the count. */
+/* The padded field value: the raw field text (as text for I, M and G), at most len chars and a NUL; returns the count. */
 API int vs_GetString(const char *cpFieldName, char *buffer, int len)
 {
 	Area *area = current();
-	Field *field = area ? field_find(area, cpFieldName) : NULL;
+	Field *field = area && area->file ? field_find(area, cpFieldName) : NULL;
+	const char *value = field && strchr("IMG", field->type) ? sx_GetTrimString(cpFieldName) : NULL;
 	int n = 0;
 
 	if(field)
 	{
-		n = field->length < len ? field->length : len;
-		memcpy(buffer, area->record + field->offset, n);
+		n = value ? (int)strlen(value) : field->length;
+		n = n < len ? n : len;
+		memcpy(buffer, value ? value : (const char *)area->record + field->offset, n);
 	}
 	buffer[n] = 0;
 	return n;

@@ -459,14 +459,6 @@ static int load(Query *q, sqlite3 *db, const char *path, const char *name, int t
 		sx_SetPassword(password);
 		selected = saved;
 	}
-	q->loaded = realloc(q->loaded, (q->loadedcount + 1) * sizeof *q->loaded);
-	l = &q->loaded[q->loadedcount++];
-	memset(l, 0, sizeof *l);
-	l->name = strdup(name);
-	l->area = a;
-	l->reccount = area->reccount;
-	l->loaded = calloc(area->reccount + 1, 1);
-
 	sql = malloc(64 + strlen(name) + area->fieldcount * 80);
 	p = sql + sprintf(sql, "CREATE TABLE \"%s\" (", name);
 	for(i = 0; i < area->fieldcount; i++)
@@ -479,8 +471,17 @@ static int load(Query *q, sqlite3 *db, const char *path, const char *name, int t
 	{
 		*err = strdup(sqlite3_errmsg(db));
 		free(sql);
+		area_close(area);
 		return -1;
 	}
+	q->loaded = realloc(q->loaded, (q->loadedcount + 1) * sizeof *q->loaded);
+	l = &q->loaded[q->loadedcount++];
+	memset(l, 0, sizeof *l);
+	l->name = strdup(name);
+	l->area = a;
+	l->reccount = area->reccount;
+	l->loaded = calloc(area->reccount + 1, 1);
+
 	/* The row's rowid is the record number. */
 	p = sql + sprintf(sql, "INSERT INTO \"%s\" (rowid", name);
 	for(i = 0; i < area->fieldcount; i++)
@@ -555,7 +556,7 @@ static void base_name(char *name, size_t size, const char *path)
 	}
 }
 
-/* Loads the added tables, or else every .dbf table of the database folder. */
+/* Loads the added tables, or else every .dbf table of the database folder that opens. */
 static int load_all(Query *q, sqlite3 *db, char **err)
 {
 	const char *folder = q->database && *q->database ? q->database : ".";
@@ -599,7 +600,12 @@ static int load_all(Query *q, sqlite3 *db, char **err)
 		{
 			join(path, folder, entry->d_name);
 			base_name(name, sizeof name, path);
-			rc = load(q, db, path, name, q->tabletype, NULL, err);
+			/* A table that cannot be loaded is left out: SQL that names it finds no such table. */
+			if(load(q, db, path, name, q->tabletype, NULL, err) != 0)
+			{
+				free(*err);
+				*err = NULL;
+			}
 		}
 	}
 	closedir(dir);
@@ -719,7 +725,10 @@ static int keep(Query *q, sqlite3_stmt *stmt)
 		}
 		q->rows++;
 	}
-	/* A computed column: I, N, B or C by its first value; 10, 20, or the longest value wide. */
+	/*
+	 * A computed column: I, N, B or C by its first value, N when a later one is real;
+	 * 10, 20, or the longest value wide.
+	 */
 	for(i = 0; i < n; i++)
 	{
 		if(q->types[i])
@@ -734,6 +743,10 @@ static int keep(Query *q, sqlite3_stmt *stmt)
 			if(!type && c->type != SQLITE_NULL)
 			{
 				type = c->type == SQLITE_INTEGER ? 'I' : c->type == SQLITE_FLOAT ? 'N' : c->type == SQLITE_BLOB ? 'B' : 'C';
+			}
+			else if(type == 'I' && c->type == SQLITE_FLOAT)
+			{
+				type = 'N';
 			}
 			if(c->size > width)
 			{
@@ -901,7 +914,10 @@ static void write_back(Query *q, sqlite3 *db)
 	selected = saved;
 }
 
-/* Loads the tables and runs the SQL; rows: keep the rows of a statement that returns them. */
+/*
+ * Loads the tables and runs the SQL; rows: keep the rows of a statement that returns them.
+ * The files change only when every statement succeeds.
+ */
 static int run(Query *q, int rows, char **err)
 {
 	sqlite3_stmt *stmt;
@@ -948,7 +964,10 @@ static int run(Query *q, int rows, char **err)
 			sqlite3_finalize(stmt);
 		}
 		changes = sqlite3_total_changes(db) - before;
-		write_back(q, db);
+		if(!*err)
+		{
+			write_back(q, db);
+		}
 	}
 	for(i = 0; i < q->loadedcount; i++)
 	{

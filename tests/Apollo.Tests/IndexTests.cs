@@ -85,6 +85,8 @@ namespace Apollo.Tests
 			Assert.Equal("CY!", t.EvalString("UPPER(TRIM(NAME)) + '!'"));
 			Assert.Equal(90, t.EvalNumeric("AGE * 2"));
 			Assert.True(t.EvalLogical("AGE = 45 .AND. RECNO() = 3"));
+			Assert.True(t.EvalLogical("AGE>40.AND.AGE<50"));
+			Assert.Equal("  3", t.EvalString("STR(2.5, 3)"));
 			Assert.Equal(ApolloEvalResult.Numeric, t.EvalTest("VAL('1') + LEN(NAME)"));
 			Assert.Equal("x > 1", t.FilterDlg(0, "x > 1", "Filter", 0));
 			t.Close();
@@ -128,8 +130,12 @@ namespace Apollo.Tests
 			Assert.Equal("ann", child.GetString("NAME"));
 			parent.Skip();
 			Assert.True(child.EOF());
-			parent.Close();
 			child.Close();
+			ApolloTable other = Make(dir, "o.dbf", "q:1", "r:2");
+			parent.GoTop();
+			Assert.Equal(2, other.RecNo);
+			other.Close();
+			parent.Close();
 		}
 
 		// Unique keeps the first record of each key, a condition keeps only matching records,
@@ -233,13 +239,13 @@ namespace Apollo.Tests
 			string dir = Tmp.Dir();
 			ApolloTable t = Make(dir, "x.dbf", "bob:2", "ann:3", "cy:1");
 			t.IndexTag(dir + "x.cdx", "BYNAME", "NAME", ApolloIndexOptions.None, false, "");
-			t.IndexTag(dir + "x.cdx", "BYAGE", "AGE", ApolloIndexOptions.None, true, "AGE < 3");
+			t.IndexTag(dir + "x.cdx", "BYAGEDOWNWARD", "AGE", ApolloIndexOptions.None, true, "AGE < 3");
 			t.Close();
 			t.Open();
 			Assert.Equal("bob ann cy", Tmp.Walk(t));
 			Assert.Equal(1, t.IndexOpen(dir + "x.cdx"));
 			Assert.Equal("BYNAME", t.TagName(1));
-			Assert.Equal(2, t.TagArea("BYAGE"));
+			Assert.Equal(2, t.TagArea("BYAGEDOWNWARD"));
 			Assert.Equal(dir + "x.cdx", t.IndexName(2));
 			Assert.Equal("ann bob cy", Tmp.Walk(t));
 			t.SetOrder(2);

@@ -53,6 +53,7 @@ namespace Apollo.Tests
 				Assert.Equal("Bob", t.GetString("NAME"));
 				Assert.Equal(22.5, t.GetDouble("AGE"));
 				Assert.Equal(2, t.GetInteger("KIDS"));
+				Assert.Equal("2", t.GetString("KIDS"));
 				Assert.True(t.GetBoolean("OK"));
 				Assert.Equal("note of Bob", t.GetMemo("NOTE"));
 				Assert.False(t.Seek("Dave"));

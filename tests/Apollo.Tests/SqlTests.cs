@@ -52,10 +52,10 @@ namespace Apollo.Tests
 			string dir = Tmp.Dir();
 			People(dir, "people");
 			using (ApolloConnection c = Open("Data Source=" + dir))
-			using (IDataReader r = Command(c, "SELECT NAME, AGE, BORN, OK, NOTE, LENGTH(NAME) AS LEN, AGE / 2 AS HALF FROM people WHERE AGE > :min ORDER BY NAME", ":min", 21.0).ExecuteReader())
+			using (IDataReader r = Command(c, "SELECT NAME, AGE, BORN, OK, NOTE, LENGTH(NAME) AS LEN, AGE / 2 AS HALF, CASE WHEN OK THEN AGE ELSE 0 END AS MIX FROM people WHERE AGE > :min ORDER BY NAME", ":min", 21.0).ExecuteReader())
 			{
 				DataTable schema = r.GetSchemaTable();
-				Assert.Equal(7, schema.Rows.Count);
+				Assert.Equal(8, schema.Rows.Count);
 				Assert.Equal("NAME", schema.Rows[0]["ColumnName"]);
 				Assert.Equal(10, schema.Rows[0]["ColumnSize"]);
 				Assert.Equal(typeof(string), schema.Rows[0]["DataType"]);
@@ -63,6 +63,7 @@ namespace Apollo.Tests
 				Assert.Equal(typeof(DateTime), schema.Rows[2]["DataType"]);
 				Assert.Equal((int)ApolloDBType.Boolean, schema.Rows[3]["ProviderType"]);
 				Assert.Equal((int)ApolloDBType.Memo, schema.Rows[4]["ProviderType"]);
+				Assert.Equal(int.MaxValue, schema.Rows[4]["ColumnSize"]);
 				Assert.Equal((int)ApolloDBType.Integer, schema.Rows[5]["ProviderType"]);
 				Assert.Equal(10, schema.Rows[5]["ColumnSize"]);
 				Assert.Equal((int)ApolloDBType.Numeric, schema.Rows[6]["ProviderType"]);
@@ -78,6 +79,7 @@ namespace Apollo.Tests
 				Assert.True(r.Read());
 				Assert.Equal("Carol", r.GetValue(0));
 				Assert.True(r.GetBoolean(3));
+				Assert.Equal(30.5, r.GetValue(7));
 				Assert.False(r.Read());
 			}
 		}
@@ -162,12 +164,25 @@ namespace Apollo.Tests
 			Assert.Equal("Carol", before.GetString(0));
 			before.Next();
 			Assert.True(before.Eof);
+			// A registered query is made again when the connection opens again.
+			c.Close();
+			c.Open();
+			before.SetSQL("SELECT COUNT(*) FROM people");
+			before.Open();
+			Assert.Equal(3, before.GetInteger(0));
 			c.ApolloDatabase.DropQuery(before);
 
 			// Made while open; only the listed table is loaded.
 			Assert.Equal(3, Command(c, "SELECT COUNT(*) FROM people").ExecuteScalar());
 			InvalidOperationException e = Assert.Throws<InvalidOperationException>(() => Command(c, "SELECT * FROM other").ExecuteReader());
 			Assert.Equal("no such table: other", e.Message);
+			c.Close();
+
+			// A new string drops the old TableList; a file that is no table is left out.
+			c.ConnectionString = "Data Source=" + dir;
+			System.IO.File.WriteAllText(dir + "junk.dbf", "");
+			c.Open();
+			Assert.Equal(3, Command(c, "SELECT COUNT(*) FROM other").ExecuteScalar());
 			c.Close();
 		}
 
@@ -180,11 +195,14 @@ namespace Apollo.Tests
 			ApolloException closed = Assert.Throws<ApolloException>(() => Command(c, "SELECT * FROM people").ExecuteReader());
 			Assert.Equal("Connection must be valid and open", closed.Message);
 			c.Open();
-			InvalidOperationException e = Assert.Throws<InvalidOperationException>(() => Command(c, "SELEC NAME FROM people").ExecuteNonQuery());
+			InvalidOperationException e = Assert.Throws<InvalidOperationException>(() => Command(c, "DELETE FROM people; SELEC NAME FROM people").ExecuteNonQuery());
 			Assert.Equal("near \"SELEC\": syntax error", e.Message);
 			Assert.IsType<ApolloTransaction>(c.BeginTransaction());
-			Assert.Equal(3, Command(c, "SELECT COUNT(*) FROM people").ExecuteScalar());
-			c.Close();
+			Assert.Equal(3, Command(c, "SELECT COUNT(*) FROM people WHERE AGE < :big", "big", 5000000000L).ExecuteScalar());
+			IDataReader r = Command(c, "SELECT NAME FROM people").ExecuteReader(CommandBehavior.CloseConnection);
+			r.Close();
+			Assert.Throws<InvalidOperationException>(() => r.Read());
+			Assert.Equal(ConnectionState.Closed, c.State);
 		}
 	}
 }

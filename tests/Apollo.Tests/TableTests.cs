@@ -191,7 +191,7 @@ namespace Apollo.Tests
 
 			Assert.Equal("", t.AppendEx());
 			t.PutString("NAME", "first one too long");
-			t.PutDouble("PRICE", 12.345);
+			t.PutDouble("PRICE", 12.25);
 			t.PutDateString("DAY", "12/31/1999");
 			t.PutMemo("TEXT", "memo one");
 			Assert.Equal("", t.AppendBlankEx());
