@@ -6,14 +6,12 @@ using System.Data;
 namespace Apollo
 {
 	/// <summary>
-	/// A value for a :name in the SQL. The DbType follows the value unless it is set.
+	/// A value for a :name in the SQL; it reaches the query by the type of the value.
 	/// </summary>
 	public class ApolloParameter : IDbDataParameter
 	{
 		private string parameterName = "";
 		private object value;
-		private DbType dbType;
-		private bool dbTypeSet;
 
 		public ApolloParameter()
 		{
@@ -37,38 +35,7 @@ namespace Apollo
 			set { this.value = value; }
 		}
 
-		public DbType DbType
-		{
-			get
-			{
-				if (dbTypeSet)
-					return dbType;
-				if (value is short)
-					return DbType.Int16;
-				if (value is int)
-					return DbType.Int32;
-				if (value is long)
-					return DbType.Int64;
-				if (value is double)
-					return DbType.Double;
-				if (value is float)
-					return DbType.Single;
-				if (value is decimal)
-					return DbType.Decimal;
-				if (value is bool)
-					return DbType.Boolean;
-				if (value is DateTime)
-					return DbType.Date;
-				if (value is byte[])
-					return DbType.Binary;
-				return DbType.String;
-			}
-			set
-			{
-				dbType = value;
-				dbTypeSet = true;
-			}
-		}
+		public DbType DbType { get; set; }
 
 		public ParameterDirection Direction
 		{
@@ -98,13 +65,6 @@ namespace Apollo
 	public class ApolloParameterCollection : IDataParameterCollection
 	{
 		private List<ApolloParameter> list = new List<ApolloParameter>();
-
-		public ApolloParameter Add(string parameterName, object value)
-		{
-			ApolloParameter p = new ApolloParameter(parameterName, value);
-			list.Add(p);
-			return p;
-		}
 
 		public int Add(object value)
 		{
