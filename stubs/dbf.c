@@ -34,11 +34,12 @@ static Area *table(void)
 }
 
 /* Text returned to the caller, who only reads it before the next call. */
-static char *reply(const char *text, size_t length)
+char *reply_text(const char *text)
 {
 	static char *buffers[4];
 	static size_t sizes[4];
 	static int next;
+	size_t length = text ? strlen(text) : 0;
 	int i = next;
 
 	next = (next + 1) % 4;
@@ -47,15 +48,19 @@ static char *reply(const char *text, size_t length)
 		buffers[i] = realloc(buffers[i], length + 1);
 		sizes[i] = length + 1;
 	}
-	if(length)
-		memcpy(buffers[i], text, length);
-	buffers[i][length] = 0;
+	memcpy(buffers[i], text ? text : "", length + 1);
 	return buffers[i];
 }
 
-static char *reply_text(const char *text)
+void base_name(char *name, size_t size, const char *path)
 {
-	return reply(text ? text : "", text ? strlen(text) : 0);
+	const char *base = strrchr(path, '/');
+	char *dot;
+
+	snprintf(name, size, "%s", base ? base + 1 : path);
+	dot = strrchr(name, '.');
+	if(dot)
+		*dot = 0;
 }
 
 static void put16(unsigned char *p, int v)
@@ -103,7 +108,7 @@ static int writeat(FILE *file, long offset, const void *buffer, size_t length)
 static void trim_right(char *text)
 {
 	size_t n = strlen(text);
-	while(n > 0 && (text[n - 1] == ' ' || text[n - 1] == 0))
+	while(n > 0 && text[n - 1] == ' ')
 		text[--n] = 0;
 }
 
@@ -199,7 +204,6 @@ int date_parse(const char *text, char *ymd)
 		y = (p[0] - '0') * 1000 + (p[1] - '0') * 100 + (p[2] - '0') * 10 + (p[3] - '0');
 		m = (p[4] - '0') * 10 + (p[5] - '0');
 		d = (p[6] - '0') * 10 + (p[7] - '0');
-		order = -1;
 	}
 	else
 	{
@@ -223,7 +227,7 @@ int date_parse(const char *text, char *ymd)
 			return 0;
 		int yi = order == 1 ? 0 : 2;
 		y = numbers[yi];
-		m = numbers[order == 2 ? 1 : order == 1 ? 1 : 0];
+		m = numbers[order == 0 ? 0 : 1];
 		d = numbers[order == 2 ? 0 : order == 1 ? 2 : 1];
 		if(digits[yi] <= 2)
 		{
@@ -260,11 +264,17 @@ static void today(unsigned char *yymmdd)
 
 /* ---------------------------------------------------------------- table files */
 
+/* A field whose data lives in the memo file. */
+static int memo_field(const Field *field)
+{
+	return field->type == 'M' || field->type == 'G';
+}
+
 static int memo_type(const Field *fields, int count)
 {
 	int i;
 	for(i = 0; i < count; i++)
-		if(fields[i].type == 'M' || fields[i].type == 'G')
+		if(memo_field(&fields[i]))
 			return 1;
 	return 0;
 }
@@ -288,7 +298,7 @@ static int memo_is_fpt(const Area *area)
 	return n > 4 && strcasecmp(area->memopath + n - 4, ".fpt") == 0;
 }
 
-static int write_memo_header(FILE *memo, int fpt, uint32_t next, int blocksize)
+static void write_memo_header(FILE *memo, int fpt, uint32_t next, int blocksize)
 {
 	unsigned char header[512];
 	memset(header, 0, sizeof header);
@@ -303,7 +313,7 @@ static int write_memo_header(FILE *memo, int fpt, uint32_t next, int blocksize)
 		put32(header, next);
 		put16(header + 20, blocksize);
 	}
-	return writeat(memo, 0, header, sizeof header);
+	writeat(memo, 0, header, sizeof header);
 }
 
 static int memo_blocksize(const Area *area, uint32_t *next)
@@ -342,7 +352,6 @@ static int write_table(const char *path, const Field *fields, int count, int typ
 	memset(header, 0, sizeof header);
 	header[0] = memo ? (type == 2 ? 0xF5 : 0x83) : 0x03;
 	today(header + 1);
-	put32(header + 4, 0);
 	put16(header + 8, 32 + 32 * count + 1);
 	put16(header + 10, length);
 	fwrite(header, 1, 32, file);
@@ -486,13 +495,20 @@ static int open_in(int n, const char *path, const char *alias, int mode, int typ
 
 static void go_top(Area *area);
 
-int area_open(const char *path, const char *alias, int mode, int type)
+/* The first free work area, or 0. */
+static int unused_area(void)
 {
 	int n;
 	for(n = 1; n <= MAX_AREAS; n++)
 		if(!areas[n].used)
-			break;
-	if(n > MAX_AREAS || !open_in(n, path, alias, mode, type))
+			return n;
+	return 0;
+}
+
+int area_open(const char *path, const char *alias, int mode, int type)
+{
+	int n = unused_area();
+	if(!n || !open_in(n, path, alias, mode, type))
 		return 0;
 	go_top(&areas[n]);
 	return n;
@@ -537,7 +553,7 @@ static void blank_record(const Area *area, unsigned char *buffer)
 
 int record_read(Area *area, int recno, unsigned char *buffer)
 {
-	if(!area || !area->file || recno < 1 || recno > area->reccount)
+	if(!area->file || recno < 1 || recno > area->reccount)
 		return 0;
 	if(!readat(area->file, area->headerlength + (long)(recno - 1) * area->recordlength, buffer, area->recordlength))
 		return 0;
@@ -551,7 +567,7 @@ int record_write(Area *area, int recno, const unsigned char *buffer)
 	unsigned char *copy;
 	int ok;
 
-	if(!area || !area->file || area->mode == 1 || recno < 1 || recno > area->reccount + 1)
+	if(!area->file || area->mode == 1 || recno < 1 || recno > area->reccount + 1)
 		return 0;
 	copy = malloc(area->recordlength + 1);
 	memcpy(copy, buffer, area->recordlength);
@@ -573,7 +589,7 @@ int record_write(Area *area, int recno, const unsigned char *buffer)
 
 void record_load(Area *area, int recno)
 {
-	if(recno >= 1 && recno <= area->reccount && record_read(area, recno, area->record))
+	if(record_read(area, recno, area->record))
 	{
 		area->recno = recno;
 		area->eof = 0;
@@ -599,15 +615,15 @@ int record_visible(Area *area, int recno, const unsigned char *buffer)
 
 Field *field_find(Area *area, const char *name)
 {
-	char wanted[64];
+	char wanted[64], *trimmed;
 	int i;
 
 	if(!area || !name)
 		return NULL;
 	snprintf(wanted, sizeof wanted, "%s", name);
-	trim_right(wanted);
+	trimmed = trim(wanted);
 	for(i = 0; i < area->fieldcount; i++)
-		if(strcasecmp(area->fields[i].name, trim(wanted)) == 0)
+		if(strcasecmp(area->fields[i].name, trimmed) == 0)
 			return &area->fields[i];
 	return NULL;
 }
@@ -703,7 +719,7 @@ static int32_t raw_integer(const unsigned char *buffer, const Field *field)
 	return field->length >= 4 ? (int32_t)get32(buffer + field->offset) : 0;
 }
 
-static double field_number(Area *area, const unsigned char *buffer, const Field *field)
+static double field_number(const unsigned char *buffer, const Field *field)
 {
 	char *text;
 	double value;
@@ -712,7 +728,7 @@ static double field_number(Area *area, const unsigned char *buffer, const Field 
 		return raw_integer(buffer, field);
 	if(field->type == 'L')
 		return strchr("TtYy", buffer[field->offset]) && buffer[field->offset] != 0;
-	if(field->type == 'M' || field->type == 'G')
+	if(memo_field(field))
 		return 0;
 	text = raw_text(buffer, field);
 	value = atof(text);
@@ -722,31 +738,19 @@ static double field_number(Area *area, const unsigned char *buffer, const Field 
 
 void field_value(Area *area, const unsigned char *buffer, Field *field, Value *out)
 {
-	int length;
-
 	memset(out, 0, sizeof *out);
 	switch(field->type)
 	{
-		case 'N': case 'F': case 'I':
-			out->type = 'N';
-			out->number = field_number(area, buffer, field);
-			break;
-		case 'L':
-			out->type = 'L';
-			out->number = field_number(area, buffer, field);
-			break;
-		case 'D':
-			out->type = 'D';
-			out->text = raw_text(buffer, field);
-			out->length = field->length;
+		case 'N': case 'F': case 'I': case 'L':
+			out->type = field->type == 'L' ? 'L' : 'N';
+			out->number = field_number(buffer, field);
 			break;
 		case 'M': case 'G':
 			out->type = 'C';
-			out->text = (char *)memo_read(area, buffer, field, &length);
-			out->length = length;
+			out->text = (char *)memo_read(area, buffer, field, &out->length);
 			break;
 		default:
-			out->type = 'C';
+			out->type = field->type == 'D' ? 'D' : 'C';
 			out->text = raw_text(buffer, field);
 			out->length = field->length;
 	}
@@ -758,7 +762,7 @@ static char *field_text(Area *area, const unsigned char *buffer, const Field *fi
 	char *text, *start;
 	int length;
 
-	if(field->type == 'M' || field->type == 'G')
+	if(memo_field(field))
 		return (char *)memo_read(area, buffer, field, &length);
 	if(field->type == 'I')
 	{
@@ -794,15 +798,13 @@ static void format_number(const Field *field, double value, char *out)
 static int put_text(Area *area, unsigned char *buffer, const Field *field, const char *value)
 {
 	unsigned char *target = buffer + field->offset;
-	char ymd[9], *copy = strdup(value ? value : ""), *text = trim(copy);
-	int n, ok = 1;
+	char ymd[9], *copy, *text;
+	int n;
 
-	if(field->type == 'M' || field->type == 'G')
-	{
-		ok = memo_write(area, buffer, field, value, value ? strlen(value) : 0, 1);
-		free(copy);
-		return ok;
-	}
+	if(memo_field(field))
+		return memo_write(area, buffer, field, value, value ? strlen(value) : 0, 1);
+	copy = strdup(value ? value : "");
+	text = trim(copy);
 	if(field->type != 'C' && !*text)
 	{
 		memset(target, field->type == 'I' ? 0 : ' ', field->length);
@@ -832,16 +834,16 @@ static int put_text(Area *area, unsigned char *buffer, const Field *field, const
 			memcpy(target, value, n < field->length ? n : field->length);
 	}
 	free(copy);
-	return ok;
+	return 1;
 }
 
-static int is_empty(Area *area, const unsigned char *buffer, const Field *field)
+static int is_empty(const unsigned char *buffer, const Field *field)
 {
 	int i;
 	switch(field->type)
 	{
 		case 'N': case 'F': case 'I': case 'L':
-			return field_number(area, buffer, field) == 0;
+			return field_number(buffer, field) == 0;
 		case 'M': case 'G':
 			return memo_block(buffer, field) == 0;
 		default:
@@ -854,18 +856,7 @@ static int is_empty(Area *area, const unsigned char *buffer, const Field *field)
 
 /* ---------------------------------------------------------------- navigation */
 
-/* The records in the order of the walk: an order's list, or NULL for file order; their count. */
-static int walk(Area *area, const int **recnos)
-{
-	int n = order_sequence(area, recnos);
-	if(n < 0)
-	{
-		*recnos = NULL;
-		return area->reccount;
-	}
-	return n;
-}
-
+/* The record at position i of the walk that order_sequence gives. */
 static int walk_at(const int *recnos, int i)
 {
 	return recnos ? recnos[i] : i + 1;
@@ -891,14 +882,15 @@ static int walk_position(Area *area, const int *recnos, int count)
 	return count;
 }
 
-static void go_top(Area *area)
+/* Goes to the first visible record of the walk, or the last when bottom; with none, past the end and bof. */
+static void go_end(Area *area, int bottom)
 {
 	const int *recnos;
-	int count, i;
+	int count, i, step = bottom ? -1 : 1;
 
 	refresh_count(area);
-	count = walk(area, &recnos);
-	for(i = 0; i < count; i++)
+	count = order_sequence(area, &recnos);
+	for(i = bottom ? count - 1 : 0; i >= 0 && i < count; i += step)
 		if(walk_visible(area, walk_at(recnos, i)))
 		{
 			record_load(area, walk_at(recnos, i));
@@ -908,21 +900,9 @@ static void go_top(Area *area)
 	area->bof = 1;
 }
 
-static void go_bottom(Area *area)
+static void go_top(Area *area)
 {
-	const int *recnos;
-	int count, i;
-
-	refresh_count(area);
-	count = walk(area, &recnos);
-	for(i = count - 1; i >= 0; i--)
-		if(walk_visible(area, walk_at(recnos, i)))
-		{
-			record_load(area, walk_at(recnos, i));
-			return;
-		}
-	record_load(area, area->reccount + 1);
-	area->bof = 1;
+	go_end(area, 0);
 }
 
 static void skip(Area *area, int n)
@@ -936,7 +916,7 @@ static void skip(Area *area, int n)
 		record_load(area, area->recno);
 		return;
 	}
-	count = walk(area, &recnos);
+	count = order_sequence(area, &recnos);
 	position = walk_position(area, recnos, count);
 	while(n > 0)
 	{
@@ -988,20 +968,26 @@ API void sx_Close(void)
 		area_close(area);
 }
 
-API char *sx_Alias(short area)
+API const char *sx_Alias(short area)
 {
 	if(area < 1 || area > MAX_AREAS || !areas[area].used)
 		return reply_text("");
 	return reply_text(areas[area].alias);
 }
 
-API short sx_WorkArea(const char *alias)
+Area *area_by_alias(const char *alias)
 {
 	int i;
 	for(i = 1; alias && i <= MAX_AREAS; i++)
 		if(areas[i].used && strcasecmp(areas[i].alias, alias) == 0)
-			return i;
-	return 0;
+			return &areas[i];
+	return NULL;
+}
+
+API short sx_WorkArea(const char *alias)
+{
+	Area *area = area_by_alias(alias);
+	return area ? area - areas : 0;
 }
 
 /* ---------------------------------------------------------------- creating tables */
@@ -1011,17 +997,11 @@ API short sx_CreateNew(const char *file, const char *alias, short type, short fi
 	int n;
 	Area *area;
 
-	if(!file || !*file)
-		return 0;
-	for(n = 1; n <= MAX_AREAS; n++)
-		if(!areas[n].used)
-			break;
-	if(n > MAX_AREAS)
+	if(!file || !*file || !(n = unused_area()))
 		return 0;
 	area = &areas[n];
 	memset(area, 0, sizeof *area);
 	area->used = 1;
-	area->creating = 1;
 	area->maxfields = fields > 0 ? fields : 1;
 	area->fields = calloc(area->maxfields, sizeof(Field));
 	area->type = type;
@@ -1068,7 +1048,7 @@ API void sx_CreateField(const char *name, const char *type, short length, short 
 	Field *field;
 	int i;
 
-	if(!area || !area->creating || !name || !*name)
+	if(!area || area->file || !name || !*name)
 		return;
 	if(area->fieldcount >= area->maxfields)
 	{
@@ -1087,11 +1067,11 @@ API void sx_CreateField(const char *name, const char *type, short length, short 
 	normalize_field(field);
 }
 
-/* Writes the table and opens it in the same area. */
-static int create_in(int n, const char *path, Field *fields, int count, const char *alias, int type, int level)
+/* Writes the table and opens it in the same area, which keeps its commit level. */
+static int create_in(int n, const char *path, Field *fields, int count, const char *alias, int type)
 {
 	char file[PATH_LENGTH], name[64];
-	int ok;
+	int ok, level = areas[n].commitlevel;
 
 	snprintf(file, sizeof file, "%s", path);
 	snprintf(name, sizeof name, "%s", alias ? alias : "");
@@ -1115,13 +1095,22 @@ API int sx_CreateExec(void)
 	Field *fields;
 	int ok;
 
-	if(!area || !area->creating)
+	if(!area || area->file)
 		return 0;
 	fields = area->fields;
 	area->fields = NULL;
-	ok = create_in(selected, area->path, fields, area->fieldcount, area->alias, area->type, area->commitlevel);
+	ok = create_in(selected, area->path, fields, area->fieldcount, area->alias, area->type);
 	free(fields);
 	return ok;
+}
+
+/* Writes an empty table and opens it exclusively in a free area; NULL when either fails. */
+static Area *create_open(const char *file, const Field *fields, int count, int type)
+{
+	int n;
+	if(!write_table(file, fields, count, type) || !(n = area_open(file, NULL, 2, type)))
+		return NULL;
+	return &areas[n];
 }
 
 API int sx_CopyStructure(const char *file, const char *alias)
@@ -1139,11 +1128,10 @@ API int sx_CopyStructureExtended(const char *file)
 	};
 	Area *area = table(), *target;
 	char number[16];
-	int n, i, ok = 1;
+	int i, ok = 1;
 
-	if(!area || !write_table(file, structure, 4, area->type) || !(n = area_open(file, NULL, 2, area->type)))
+	if(!area || !(target = create_open(file, structure, 4, area->type)))
 		return 0;
-	target = &areas[n];
 	for(i = 0; i < area->fieldcount && ok; i++)
 	{
 		const Field *field = &area->fields[i];
@@ -1186,8 +1174,8 @@ API int sx_CreateFrom(const char *file, const char *alias, const char *structure
 			field->name[n] = toupper((unsigned char)text[n]);
 		free(text);
 		field->type = toupper(source->record[kind->offset]);
-		field->length = (int)field_number(source, source->record, length);
-		field->decimals = decimals ? (int)field_number(source, source->record, decimals) : 0;
+		field->length = (int)field_number(source->record, length);
+		field->decimals = decimals ? (int)field_number(source->record, decimals) : 0;
 		normalize_field(field);
 	}
 	area_close(source);
@@ -1198,7 +1186,7 @@ API int sx_CreateFrom(const char *file, const char *alias, const char *structure
 	}
 	n = area - areas;
 	order_close_all(area);
-	ok = create_in(n, file, fields, count, alias, type > 0 ? type : area->type, area->commitlevel);
+	ok = create_in(n, file, fields, count, alias, type > 0 ? type : area->type);
 	free(fields);
 	return ok;
 }
@@ -1216,7 +1204,7 @@ API void sx_GoBottom(void)
 {
 	Area *area = table();
 	if(area)
-		go_bottom(area);
+		go_end(area, 1);
 }
 
 API void sx_Go(int recno)
@@ -1272,7 +1260,7 @@ API int sx_Count(void)
 	if(!area)
 		return 0;
 	refresh_count(area);
-	count = walk(area, &recnos);
+	count = order_sequence(area, &recnos);
 	for(i = 0; i < count; i++)
 		if(walk_visible(area, walk_at(recnos, i)))
 			visible++;
@@ -1293,7 +1281,7 @@ API short sx_FieldCount(void)
 	return area ? area->fieldcount : 0;
 }
 
-API char *sx_FieldName(short n)
+API const char *sx_FieldName(short n)
 {
 	Area *area = table();
 	if(!area || n < 1 || n > area->fieldcount)
@@ -1308,10 +1296,10 @@ API short sx_FieldNum(const char *name)
 	return field ? field - area->fields + 1 : 0;
 }
 
-API char *sx_FieldType(const char *name)
+API const char *sx_FieldType(const char *name)
 {
 	Field *field = field_find(table(), name);
-	return field ? reply(&field->type, 1) : reply_text("");
+	return reply_text(field ? (char[]){ field->type, 0 } : "");
 }
 
 API short sx_FieldWidth(const char *name)
@@ -1332,25 +1320,21 @@ API short sx_FieldOffset(const char *name)
 	return field ? field->offset : 0;
 }
 
-API char *sx_BaseName(void)
+API const char *sx_BaseName(void)
 {
 	Area *area = table();
-	const char *base;
 	char name[PATH_LENGTH];
 	int i;
 
 	if(!area)
 		return reply_text("");
-	base = strrchr(area->path, '/') ? strrchr(area->path, '/') + 1 : area->path;
-	snprintf(name, sizeof name, "%s", base);
-	if(strrchr(name, '.'))
-		*strrchr(name, '.') = 0;
+	base_name(name, sizeof name, area->path);
 	for(i = 0; name[i]; i++)
 		name[i] = toupper((unsigned char)name[i]);
 	return reply_text(name);
 }
 
-API char *sx_BaseDate(void)
+API const char *sx_BaseDate(void)
 {
 	Area *area = table();
 	unsigned char header[4];
@@ -1364,7 +1348,7 @@ API char *sx_BaseDate(void)
 
 /* ---------------------------------------------------------------- reading values */
 
-API char *sx_GetTrimString(const char *name)
+API const char *sx_GetTrimString(const char *name)
 {
 	Area *area = table();
 	Field *field = field_find(area, name);
@@ -1383,20 +1367,15 @@ API double sx_GetDouble(const char *name)
 {
 	Area *area = table();
 	Field *field = field_find(area, name);
-	return field ? field_number(area, area->record, field) : 0;
+	return field ? field_number(area->record, field) : 0;
 }
 
 API int sx_GetLong(const char *name)
 {
 	Area *area = table();
 	Field *field = field_find(area, name);
-	double value;
+	double value = field ? field_number(area->record, field) : 0;
 
-	if(!field)
-		return 0;
-	if(field->type == 'I')
-		return raw_integer(area->record, field);
-	value = field->type == 'C' ? atof(sx_GetTrimString(name)) : field_number(area, area->record, field);
 	return value > INT_MAX || value < INT_MIN ? 0 : (int)value;
 }
 
@@ -1409,34 +1388,37 @@ API short sx_GetLogical(const char *name)
 {
 	Area *area = table();
 	Field *field = field_find(area, name);
-	return field && field->type == 'L' && field_number(area, area->record, field) != 0;
+	return field && field->type == 'L' && field_number(area->record, field) != 0;
 }
 
-API char *sx_GetDateString(const char *name)
+/* The "YYYYMMDD" of a date field of the current record; 0 when name is not a date field. */
+static int date_field(const char *name, char *ymd)
 {
 	Area *area = table();
 	Field *field = field_find(area, name);
-	char ymd[9], text[16];
 
 	if(!field || field->type != 'D')
-		return reply_text("");
+		return 0;
 	memcpy(ymd, area->record + field->offset, 8);
 	ymd[8] = 0;
+	return 1;
+}
+
+API const char *sx_GetDateString(const char *name)
+{
+	char ymd[9], text[16];
+
+	if(!date_field(name, ymd))
+		return reply_text("");
 	date_format(ymd, text);
 	return reply_text(text);
 }
 
 API int sx_GetDateJulian(const char *name)
 {
-	Area *area = table();
-	Field *field = field_find(area, name);
 	char ymd[9];
 
-	if(!field || field->type != 'D')
-		return 0;
-	memcpy(ymd, area->record + field->offset, 8);
-	ymd[8] = 0;
-	return julian(ymd);
+	return date_field(name, ymd) ? julian(ymd) : 0;
 }
 
 /* Word wraps text at width, lines joined by CR LF. */
@@ -1481,14 +1463,14 @@ static char *wrap(const char *text, int width)
 	return out;
 }
 
-API char *sx_GetMemo(const char *name, short width)
+API const char *sx_GetMemo(const char *name, short width)
 {
 	Area *area = table();
 	Field *field = field_find(area, name);
 	char *text, *wrapped, *result;
 	int length;
 
-	if(!field || (field->type != 'M' && field->type != 'G'))
+	if(!field || !memo_field(field))
 		return reply_text("");
 	text = (char *)memo_read(area, area->record, field, &length);
 	if(width > 0)
@@ -1508,7 +1490,7 @@ API int sx_GetBlobLength(const char *name)
 	Field *field = field_find(area, name);
 	int length = 0;
 
-	if(field && (field->type == 'M' || field->type == 'G'))
+	if(field && memo_field(field))
 		free(memo_read(area, area->record, field, &length));
 	return length;
 }
@@ -1520,7 +1502,7 @@ API int sx_GetBlob(const char *name, unsigned char *buffer)
 	unsigned char *data;
 	int length = 0;
 
-	if(!field || !buffer || (field->type != 'M' && field->type != 'G'))
+	if(!field || !buffer || !memo_field(field))
 		return 0;
 	data = memo_read(area, area->record, field, &length);
 	memcpy(buffer, data, length);
@@ -1528,11 +1510,11 @@ API int sx_GetBlob(const char *name, unsigned char *buffer)
 	return length;
 }
 
-API char *sx_GetByte(const char *name)
+API const char *sx_GetByte(const char *name)
 {
 	Area *area = table();
 	Field *field = field_find(area, name);
-	return field ? reply((char *)area->record + field->offset, 1) : reply_text("");
+	return reply_text(field ? (char[]){ area->record[field->offset], 0 } : "");
 }
 
 API void sx_GetRecord(unsigned char *buffer)
@@ -1546,7 +1528,7 @@ API short sx_Empty(const char *name)
 {
 	Area *area = table();
 	Field *field = field_find(area, name);
-	return field ? is_empty(area, area->record, field) : 1;
+	return field ? is_empty(area->record, field) : 1;
 }
 
 API int sx_IsNull(const char *name)
@@ -1650,7 +1632,7 @@ API int sx_PutBlob(const char *name, unsigned char *data, int length)
 	Area *area;
 	Field *field = writable(name, &area);
 
-	if(!field || (field->type != 'M' && field->type != 'G'))
+	if(!field || !memo_field(field))
 		return 0;
 	if(!memo_write(area, area->record, field, data, data ? length : 0, 0) || !commit_record(area))
 		return 0;
@@ -1785,13 +1767,9 @@ API void sx_Commit(void)
 	Area *area = table();
 	if(area)
 	{
-		fflush(area->file);
 		fsync(fileno(area->file));
 		if(area->memo)
-		{
-			fflush(area->memo);
 			fsync(fileno(area->memo));
-		}
 	}
 }
 
@@ -1818,7 +1796,7 @@ static int copy_fields(Area *source, const unsigned char *from, Area *target, un
 		Field *field = &target->fields[i], *other = field_find(source, field->name);
 		if(!other)
 			continue;
-		if((field->type == 'M' || field->type == 'G') && (other->type == 'M' || other->type == 'G'))
+		if(memo_field(field) && memo_field(other))
 		{
 			unsigned char *data = memo_read(source, from, other, &length);
 			ok &= memo_write(target, to, field, data, length, 1);
@@ -1841,14 +1819,13 @@ API int sx_CopyFile(const char *file)
 	Area *area = table(), *target;
 	const int *recnos;
 	unsigned char *buffer;
-	int n, count, i, recno, ok = 1;
+	int count, i, recno, ok = 1;
 
-	if(!area || !write_table(file, area->fields, area->fieldcount, area->type) || !(n = area_open(file, NULL, 2, area->type)))
+	if(!area || !(target = create_open(file, area->fields, area->fieldcount, area->type)))
 		return 0;
-	target = &areas[n];
 	buffer = malloc(area->recordlength);
 	refresh_count(area);
-	count = walk(area, &recnos);
+	count = order_sequence(area, &recnos);
 	for(i = 0; i < count && ok; i++)
 	{
 		recno = walk_at(recnos, i);
@@ -1861,11 +1838,6 @@ API int sx_CopyFile(const char *file)
 	free(buffer);
 	area_close(target);
 	return ok;
-}
-
-static int text_field(const Field *field)
-{
-	return field->type != 'M' && field->type != 'G';
 }
 
 API int sx_CopyFileText(const char *file, short type)
@@ -1885,7 +1857,7 @@ API int sx_CopyFileText(const char *file, short type)
 		return 0;
 	buffer = malloc(area->recordlength);
 	refresh_count(area);
-	count = walk(area, &recnos);
+	count = order_sequence(area, &recnos);
 	for(i = 0; i < count; i++)
 	{
 		recno = walk_at(recnos, i);
@@ -1896,7 +1868,7 @@ API int sx_CopyFileText(const char *file, short type)
 		{
 			Field *field = &area->fields[j];
 			char *text, *p;
-			if(!text_field(field))
+			if(memo_field(field))
 				continue;
 			if(type == 0x16)
 			{
@@ -1970,7 +1942,7 @@ static void text_record(Area *area, unsigned char *buffer, char *line, int type)
 	for(i = 0; i < area->fieldcount; i++)
 	{
 		Field *field = &area->fields[i];
-		if(!text_field(field))
+		if(memo_field(field))
 			continue;
 		if(type == 0x16)
 		{
@@ -1990,15 +1962,6 @@ static void text_record(Area *area, unsigned char *buffer, char *line, int type)
 			put_text(area, buffer, field, next_value(&line, separator));
 		}
 	}
-}
-
-static int append_record(Area *area, unsigned char *buffer, const char *scope)
-{
-	if(scope && *scope && !expression_true(area, buffer, area->reccount + 1, scope))
-		return 1;
-	if(!record_write(area, area->reccount + 1, buffer))
-		return 0;
-	return 1;
 }
 
 API short sx_AppendFrom(const char *file, short type, const char *scope)
@@ -2028,7 +1991,8 @@ API short sx_AppendFrom(const char *file, short type, const char *scope)
 				continue;
 			blank_record(area, buffer);
 			text_record(area, buffer, line, type);
-			ok = append_record(area, buffer, scope);
+			if(!scope || !*scope || expression_true(area, buffer, area->reccount + 1, scope))
+				ok = record_write(area, area->reccount + 1, buffer);
 		}
 		free(line);
 		fclose(in);
@@ -2067,7 +2031,7 @@ API int sx_BlobToFile(const char *name, const char *file)
 	int length, ok;
 	FILE *out;
 
-	if(!field || (field->type != 'M' && field->type != 'G') || !file || !(out = fopen(file, "wb")))
+	if(!field || !memo_field(field) || !file || !(out = fopen(file, "wb")))
 		return 0;
 	data = memo_read(area, area->record, field, &length);
 	ok = fwrite(data, 1, length, out) == (size_t)length;
@@ -2077,20 +2041,27 @@ API int sx_BlobToFile(const char *name, const char *file)
 
 /* ---------------------------------------------------------------- locks */
 
+/* The place of recno in the area's record locks, or -1. */
+static int lock_index(const Area *area, int recno)
+{
+	int i;
+	for(i = 0; i < area->lockcount; i++)
+		if(area->locks[i] == recno)
+			return i;
+	return -1;
+}
+
 /* 1 when another area on the same file holds the record (0: any record) or the file. */
 static int locked_elsewhere(Area *area, int recno)
 {
-	int i, j;
+	int i;
 	for(i = 1; i <= MAX_AREAS; i++)
 	{
 		Area *other = &areas[i];
 		if(other == area || !other->used || !other->file || strcmp(other->path, area->path) != 0)
 			continue;
-		if(other->filelocked || (recno == 0 && other->lockcount))
+		if(other->filelocked || (recno == 0 && other->lockcount) || lock_index(other, recno) >= 0)
 			return 1;
-		for(j = 0; j < other->lockcount; j++)
-			if(other->locks[j] == recno)
-				return 1;
 	}
 	return 0;
 }
@@ -2098,7 +2069,6 @@ static int locked_elsewhere(Area *area, int recno)
 API int sx_Rlock(int recno)
 {
 	Area *area = table();
-	int i;
 
 	if(!area)
 		return 0;
@@ -2107,9 +2077,8 @@ API int sx_Rlock(int recno)
 	refresh_count(area);
 	if(recno < 1 || recno > area->reccount || locked_elsewhere(area, recno))
 		return 0;
-	for(i = 0; i < area->lockcount; i++)
-		if(area->locks[i] == recno)
-			return 1;
+	if(lock_index(area, recno) >= 0)
+		return 1;
 	if(area->lockcount >= MAX_LOCKS)
 		return 0;
 	area->locks[area->lockcount++] = recno;
@@ -2138,27 +2107,14 @@ API void sx_Unlock(int recno)
 		area->filelocked = 0;
 		return;
 	}
-	for(i = 0; i < area->lockcount; i++)
-		if(area->locks[i] == recno)
-		{
-			area->locks[i] = area->locks[--area->lockcount];
-			return;
-		}
+	if((i = lock_index(area, recno)) >= 0)
+		area->locks[i] = area->locks[--area->lockcount];
 }
 
 API int sx_Locked(int recno)
 {
 	Area *area = table();
-	int i;
-
-	if(!area)
-		return 0;
-	if(area->filelocked)
-		return 1;
-	for(i = 0; i < area->lockcount; i++)
-		if(area->locks[i] == recno)
-			return 1;
-	return 0;
+	return area && (area->filelocked || lock_index(area, recno) >= 0);
 }
 
 API short sx_LockCount(void)
@@ -2234,12 +2190,11 @@ API int sx_IsEncrypted(short record)
 /* A printable, reversible shift of the printable characters by the password. */
 static char *shift_text(const char *buffer, const char *password, int length, int direction)
 {
-	int n = buffer ? strlen(buffer) : 0, i, k = password ? strlen(password) : 0;
-	char *text = malloc(n + 1);
+	char *text = reply_text(buffer);
+	int n = strlen(text), i, k = password ? strlen(password) : 0;
 
 	if(length <= 0 || length > n)
 		length = n;
-	memcpy(text, buffer ? buffer : "", n + 1);
 	for(i = 0; i < length; i++)
 	{
 		unsigned char c = text[i];
@@ -2247,17 +2202,15 @@ static char *shift_text(const char *buffer, const char *password, int length, in
 		if(c >= 32 && c < 127)
 			text[i] = 32 + (c - 32 + direction * shift + 95) % 95;
 	}
-	char *result = reply_text(text);
-	free(text);
-	return result;
+	return text;
 }
 
-API char *sx_Encrypt(const char *buffer, const char *password, int length)
+API const char *sx_Encrypt(const char *buffer, const char *password, int length)
 {
 	return shift_text(buffer, password, length, 1);
 }
 
-API char *sx_Decrypt(const char *buffer, const char *password, int length)
+API const char *sx_Decrypt(const char *buffer, const char *password, int length)
 {
 	return shift_text(buffer, password, length, -1);
 }

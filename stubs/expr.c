@@ -166,6 +166,15 @@ static int compare_values(Value *left, Value *right, int exact, int *result)
 	return 0;
 }
 
+void descend_text(char *text, int length)
+{
+	int i;
+
+	for(i = 0; i < length; i++)
+		if((unsigned char)text[i] >= 0x20 && (unsigned char)text[i] <= 0x7E)
+			text[i] = 0x20 + 0x7E - text[i];
+}
+
 static int function_call(Parser *parser, const char *name, Value *args, int count, Value *out)
 {
 	Value *a = args;
@@ -213,9 +222,7 @@ static int function_call(Parser *parser, const char *name, Value *args, int coun
 		else
 		{
 			set_text(out, a[0].text, a[0].length);
-			for(i = 0; i < out->length; i++)
-				if((unsigned char)out->text[i] >= 0x20 && (unsigned char)out->text[i] <= 0x7E)
-					out->text[i] = 0x20 + 0x7E - out->text[i];
+			descend_text(out->text, out->length);
 		}
 		return 0;
 	}
@@ -331,16 +338,6 @@ static int function_call(Parser *parser, const char *name, Value *args, int coun
 	return -1;
 }
 
-static Area *area_by_alias(const char *alias)
-{
-	int i;
-
-	for(i = 1; i <= MAX_AREAS; i++)
-		if(areas[i].used && !strcasecmp(areas[i].alias, alias))
-			return &areas[i];
-	return NULL;
-}
-
 static int parse_primary(Parser *parser, Value *out)
 {
 	const char *p;
@@ -454,13 +451,8 @@ static int parse_primary(Parser *parser, Value *out)
 		if(!area || !buffer || !(field = field_find(area, name)))
 			return -1;
 		field_value(area, buffer, field, out);
-		if(out->type == 'C' || out->type == 'D' || out->type == 'M')
-		{
-			if(!out->text)
-				set_text(out, "", 0);
-			out->type = out->type == 'D' ? 'D' : 'C';
+		if(out->text)
 			out->length = strlen(out->text);
-		}
 		return 0;
 	}
 }
@@ -661,15 +653,16 @@ static int parse_not(Parser *parser, Value *out)
 	return parse_comparison(parser, out);
 }
 
-static int parse_and(Parser *parser, Value *out)
+/* Level 1: terms of level 0 joined by .OR.; level 0: terms of parse_not joined by .AND. */
+static int parse_logical(Parser *parser, Value *out, int level)
 {
 	Value right;
 
-	if(parse_not(parser, out))
+	if(level ? parse_logical(parser, out, 0) : parse_not(parser, out))
 		return -1;
-	while(accept(parser, ".AND."))
+	while(accept(parser, level ? ".OR." : ".AND."))
 	{
-		if(parse_not(parser, &right))
+		if(level ? parse_logical(parser, &right, 0) : parse_not(parser, &right))
 		{
 			value_free(out);
 			return -1;
@@ -680,33 +673,14 @@ static int parse_and(Parser *parser, Value *out)
 			value_free(&right);
 			return -1;
 		}
-		out->number = out->number && right.number;
+		out->number = level ? out->number || right.number : out->number && right.number;
 	}
 	return 0;
 }
 
 static int parse_or(Parser *parser, Value *out)
 {
-	Value right;
-
-	if(parse_and(parser, out))
-		return -1;
-	while(accept(parser, ".OR."))
-	{
-		if(parse_and(parser, &right))
-		{
-			value_free(out);
-			return -1;
-		}
-		if(out->type != 'L' || right.type != 'L')
-		{
-			value_free(out);
-			value_free(&right);
-			return -1;
-		}
-		out->number = out->number || right.number;
-	}
-	return 0;
+	return parse_logical(parser, out, 1);
 }
 
 int expression_eval(Area *area, const unsigned char *buffer, int recno, const char *expression, Value *out)

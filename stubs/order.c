@@ -26,14 +26,6 @@ static Ryo ryos[MAX_RYO];	/* handle 0 is never used */
 static int querysize[MAX_AREAS + 1];
 static unsigned char collation[256];
 static int collationready;
-static char *textbuffer;	/* for the text returns, which C# only reads */
-
-static const char *text_return(const char *text)
-{
-	free(textbuffer);
-	textbuffer = strdup(text ? text : "");
-	return textbuffer;
-}
 
 static int area_number(Area *area)
 {
@@ -115,16 +107,25 @@ static Order *controlling(Area *area)
 	return area->orders[area->order - 1];
 }
 
-static Order *order_by_tag(Area *area, const char *tag)
+/* The number of the first order of that tag (its first 10 characters, any case), or 0. */
+static int tag_number(Area *area, const char *tag)
 {
 	int i;
 
-	if(!tag || !*tag)
-		return controlling(area);
 	for(i = 0; i < area->ordercount; i++)
 		if(!strncasecmp(area->orders[i]->tag, tag, 10))
-			return area->orders[i];
-	return NULL;
+			return i + 1;
+	return 0;
+}
+
+static Order *order_by_tag(Area *area, const char *tag)
+{
+	int n;
+
+	if(!tag || !*tag)
+		return controlling(area);
+	n = tag_number(area, tag);
+	return n ? area->orders[n - 1] : NULL;
 }
 
 static Order *order_by_number(Area *area, int number)
@@ -138,19 +139,6 @@ static Order *order_by_number(Area *area, int number)
 	return area->orders[number - 1];
 }
 
-static void order_free(Order *order)
-{
-	int i;
-
-	for(i = 0; i < order->count; i++)
-		free(order->keys[i]);
-	free(order->keys);
-	free(order->recnos);
-	free(order->expression);
-	free(order->condition);
-	free(order);
-}
-
 static void order_clear(Order *order)
 {
 	int i;
@@ -158,6 +146,16 @@ static void order_clear(Order *order)
 	for(i = 0; i < order->count; i++)
 		free(order->keys[i]);
 	order->count = 0;
+}
+
+static void order_free(Order *order)
+{
+	order_clear(order);
+	free(order->keys);
+	free(order->recnos);
+	free(order->expression);
+	free(order->condition);
+	free(order);
 }
 
 /* The key text of a value: numbers formatted to the key's width, dates YYYYMMDD, logicals T/F. */
@@ -223,6 +221,17 @@ static int entry_compare(Order *order, const char *key1, int recno1, const char 
 	return order->descend ? -c : c;
 }
 
+/* Room for one more entry. */
+static void order_reserve(Order *order)
+{
+	if(order->count == order->capacity)
+	{
+		order->capacity = order->capacity ? order->capacity * 2 : 64;
+		order->keys = realloc(order->keys, order->capacity * sizeof(char *));
+		order->recnos = realloc(order->recnos, order->capacity * sizeof(int));
+	}
+}
+
 /* Inserts a key at its place; a unique order keeps only the first record of each key. */
 static int order_insert(Order *order, int recno, char *key)
 {
@@ -244,12 +253,7 @@ static int order_insert(Order *order, int recno, char *key)
 		else
 			high = middle;
 	}
-	if(order->count == order->capacity)
-	{
-		order->capacity = order->capacity ? order->capacity * 2 : 64;
-		order->keys = realloc(order->keys, order->capacity * sizeof(char *));
-		order->recnos = realloc(order->recnos, order->capacity * sizeof(int));
-	}
+	order_reserve(order);
 	memmove(order->keys + low + 1, order->keys + low, (order->count - low) * sizeof(char *));
 	memmove(order->recnos + low + 1, order->recnos + low, (order->count - low) * sizeof(int));
 	order->keys[low] = key;
@@ -273,7 +277,7 @@ static int sort_compare(const void *a, const void *b)
 	return entry_compare(sorting, x->key, x->recno, y->key, y->recno);
 }
 
-/* Puts the keys in order again (after a collation change). */
+/* Puts the keys in order (after a build or a collation change). */
 static void order_sort(Order *order)
 {
 	Entry *entries = malloc((order->count + 1) * sizeof(Entry));
@@ -307,12 +311,7 @@ static void order_build(Area *area, Order *order)
 
 		if(!record_read(area, recno, buffer) || !(key = record_key(area, order, buffer, recno, 1)))
 			continue;
-		if(order->count == order->capacity)
-		{
-			order->capacity = order->capacity ? order->capacity * 2 : 64;
-			order->keys = realloc(order->keys, order->capacity * sizeof(char *));
-			order->recnos = realloc(order->recnos, order->capacity * sizeof(int));
-		}
+		order_reserve(order);
 		order->keys[order->count] = key;
 		order->recnos[order->count++] = recno;
 	}
@@ -346,7 +345,7 @@ static Order *order_new(Area *area, const char *file, const char *tag, const cha
 	Field *field;
 	int i, bad;
 
-	if(!area || !expression || !*expression || area->ordercount >= MAX_ORDERS)
+	if(!expression || !*expression || area->ordercount >= MAX_ORDERS)
 		return NULL;
 	blank = malloc(area->recordlength + 1);
 	memset(blank, ' ', area->recordlength + 1);
@@ -405,13 +404,13 @@ static void index_path(Area *area, const char *file, int compound, char *path)
 		strcat(path, extensions[compound][type]);
 }
 
-static int index_write(const char *path, Order **orders, int count)
+static void index_write(const char *path, Order **orders, int count)
 {
 	FILE *file = fopen(path, "w");
 	int i;
 
 	if(!file)
-		return 0;
+		return;
 	fprintf(file, "* Stand-in index file: order definitions; the keys are rebuilt when it is opened.\n");
 	for(i = 0; i < count; i++)
 	{
@@ -420,11 +419,11 @@ static int index_write(const char *path, Order **orders, int count)
 			fprintf(file, "FOR %s\n", orders[i]->condition);
 		fprintf(file, "OPTIONS %d %d %d\n", orders[i]->unique, orders[i]->empty, orders[i]->descend);
 	}
-	return fclose(file) == 0;
+	fclose(file);
 }
 
 /* Reads the definitions of an index file into orders (without keys); the count, or -1 when the file is missing. */
-static int index_read(Area *area, const char *path, Order **orders)
+static int index_read(const char *path, Order **orders)
 {
 	FILE *file = fopen(path, "r");
 	char line[4096];
@@ -481,7 +480,7 @@ static void orders_close(Area *area, const char *file)
 static int index_open(Area *area, const char *path)
 {
 	Order *read[MAX_ORDERS];
-	int count = index_read(area, path, read), i, first = 0;
+	int count = index_read(path, read), i, first = 0;
 
 	if(count < 0)
 		return 0;
@@ -509,7 +508,7 @@ static short index_create(const char *file, const char *tag, const char *express
 	Area *area = current();
 	Order *orders[MAX_ORDERS], *order;
 	char path[PATH_LENGTH], name[PATH_LENGTH];
-	int count = 0, i, number;
+	int count = 0, i;
 
 	if(!area || !file || !*file)
 		return 0;
@@ -528,7 +527,7 @@ static short index_create(const char *file, const char *tag, const char *express
 	order = order_new(area, path, tag, expression, condition, option, descend);
 	if(!order)
 		return 0;
-	if(compound && (count = index_read(area, path, orders)) < 0)
+	if(compound && (count = index_read(path, orders)) < 0)
 		count = 0;
 	for(i = 0; i < count && strcasecmp(orders[i]->tag, order->tag); i++)
 		;
@@ -541,37 +540,24 @@ static short index_create(const char *file, const char *tag, const char *express
 	}
 	if(i < count)
 		order_free(orders[i]);
-	else if(count < MAX_ORDERS)
+	else
 		count++;
 	orders[i] = order;
 	index_write(path, orders, count);
 	for(i = 0; i < count; i++)
 		if(orders[i] != order)
 			order_free(orders[i]);
-	/* an order already open under this file and tag gives its place to the new one */
-	number = 0;
+	/* an order already open under this file and tag gives its place to the new one (order_new left room for one more) */
 	for(i = 0; i < area->ordercount; i++)
 		if(!strcmp(area->orders[i]->file, path) && (!compound || !strcasecmp(area->orders[i]->tag, order->tag)))
-		{
-			if(!number)
-			{
-				order_free(area->orders[i]);
-				area->orders[i] = order;
-				number = i + 1;
-			}
-		}
-	if(!number)
-	{
-		if(area->ordercount >= MAX_ORDERS)
-		{
-			order_free(order);
-			return 0;
-		}
-		area->orders[area->ordercount++] = order;
-		number = area->ordercount;
-	}
-	area->order = number;
-	return number;
+			break;
+	if(i < area->ordercount)
+		order_free(area->orders[i]);
+	else
+		area->ordercount++;
+	area->orders[i] = order;
+	area->order = i + 1;
+	return i + 1;
 }
 
 /* Low <= key <= high, comparing the key's prefix of each bound's length. */
@@ -600,7 +586,10 @@ int order_sequence(Area *area, const int **recnos)
 	int first, last;
 
 	if(!order)
-		return -1;
+	{
+		*recnos = NULL;
+		return area->reccount;
+	}
 	scope_range(area, order, &first, &last);
 	*recnos = order->recnos + first;
 	return last - first;
@@ -638,6 +627,15 @@ void order_rebuild(Area *area)
 		order_build(area, area->orders[i]);
 }
 
+/* Ends relation i of the area; the last one takes its place. */
+static void relation_remove(Area *area, int i)
+{
+	free(area->relationexpression[i]);
+	area->relationcount--;
+	area->relationchild[i] = area->relationchild[area->relationcount];
+	area->relationexpression[i] = area->relationexpression[area->relationcount];
+}
+
 void order_close_all(Area *area)
 {
 	int i, a;
@@ -658,12 +656,7 @@ void order_close_all(Area *area)
 	for(a = 1; a <= MAX_AREAS; a++)
 		for(i = areas[a].relationcount - 1; i >= 0; i--)
 			if(areas[a].relationchild[i] == area_number(area))
-			{
-				free(areas[a].relationexpression[i]);
-				areas[a].relationcount--;
-				areas[a].relationchild[i] = areas[a].relationchild[areas[a].relationcount];
-				areas[a].relationexpression[i] = areas[a].relationexpression[areas[a].relationcount];
-			}
+				relation_remove(&areas[a], i);
 	area->ryofilter = 0;
 	for(i = 1; i < MAX_RYO; i++)
 		if(ryos[i].used && ryos[i].area == area_number(area))
@@ -802,12 +795,7 @@ API void sx_SetRelation(short uiChildArea, const char *cpKeyExpr)
 	for(i = 0; i < area->relationcount && area->relationchild[i] != uiChildArea; i++)
 		;
 	if(i < area->relationcount)
-	{
-		free(area->relationexpression[i]);
-		area->relationcount--;
-		area->relationchild[i] = area->relationchild[area->relationcount];
-		area->relationexpression[i] = area->relationexpression[area->relationcount];
-	}
+		relation_remove(area, i);
 	if(!cpKeyExpr || !*cpKeyExpr || area->relationcount >= MAX_RELATIONS)
 		return;
 	area->relationchild[area->relationcount] = uiChildArea;
@@ -899,32 +887,28 @@ API const char *sx_TagName(short iIndex)
 {
 	Order *order = order_by_number(current(), iIndex);
 
-	return text_return(order ? order->tag : "");
+	return reply_text(order ? order->tag : "");
 }
 
 API short sx_TagArea(const char *cpTagName)
 {
 	Area *area = current();
-	int i;
 
-	for(i = 0; area && cpTagName && i < area->ordercount; i++)
-		if(!strncasecmp(area->orders[i]->tag, cpTagName, 10))
-			return i + 1;
-	return 0;
+	return area && cpTagName ? tag_number(area, cpTagName) : 0;
 }
 
 API const char *sx_IndexName(short iIndex)
 {
 	Order *order = order_by_number(current(), iIndex);
 
-	return text_return(order ? order->file : "");
+	return reply_text(order ? order->file : "");
 }
 
 API const char *sx_IndexKey(void)
 {
 	Order *order = controlling(current());
 
-	return text_return(order ? order->expression : "");
+	return reply_text(order ? order->expression : "");
 }
 
 /* The fields the controlling key expression names, joined with "+". */
@@ -963,14 +947,14 @@ API const char *sx_IndexKeyField(void)
 			strcat(result, name);
 		}
 	}
-	return text_return(result);
+	return reply_text(result);
 }
 
 API const char *sx_IndexCondition(void)
 {
 	Order *order = controlling(current());
 
-	return text_return(order && order->condition ? order->condition : "");
+	return reply_text(order && order->condition ? order->condition : "");
 }
 
 API short sx_IndexType(void)
@@ -1014,17 +998,17 @@ API const char *sx_KeyData(void)
 {
 	Area *area = current();
 	Order *order = controlling(area);
-	char *key;
+	char *key, *text;
 	int at;
 
 	if(!order || area->eof)
-		return text_return("");
+		return reply_text("");
 	if((at = order_find(order, area->recno)) >= 0)
-		return text_return(order->keys[at]);
+		return reply_text(order->keys[at]);
 	key = record_key(area, order, area->record, area->recno, 0);
-	text_return(key);
+	text = reply_text(key);
 	free(key);
-	return textbuffer;
+	return text;
 }
 
 API int sx_OrderRecNo(void)
@@ -1048,18 +1032,6 @@ static int key_add(const char *tag, const char *key)
 	return text ? order_insert(order, area->recno, text) : 0;
 }
 
-static int key_drop(const char *tag)
-{
-	Area *area = current();
-	Order *order = area ? order_by_tag(area, tag) : NULL;
-	int at;
-
-	if(!order || (at = order_find(order, area->recno)) < 0)
-		return 0;
-	order_remove(order, at);
-	return 1;
-}
-
 API int sx_KeyAdd(const char *cpTagName)
 {
 	return key_add(cpTagName, NULL);
@@ -1067,7 +1039,14 @@ API int sx_KeyAdd(const char *cpTagName)
 
 API int sx_KeyDrop(const char *cpTagName)
 {
-	return key_drop(cpTagName);
+	Area *area = current();
+	Order *order = area ? order_by_tag(area, cpTagName) : NULL;
+	int at;
+
+	if(!order || (at = order_find(order, area->recno)) < 0)
+		return 0;
+	order_remove(order, at);
+	return 1;
 }
 
 API int sx_RYOKeyAdd(const char *cpTagName, const char *cpKey)
@@ -1077,7 +1056,7 @@ API int sx_RYOKeyAdd(const char *cpTagName, const char *cpKey)
 
 API int sx_RYOKeyDrop(const char *cpTagName)
 {
-	return key_drop(cpTagName);
+	return sx_KeyDrop(cpTagName);
 }
 
 API int sx_SetScope(const char *cpLowVal, const char *cpHighVal)
@@ -1097,19 +1076,16 @@ API const char *sx_GetScope(short iWhichScope)
 {
 	Area *area = current();
 
-	return text_return(area && (iWhichScope == 0 || iWhichScope == 1) ? area->scope[iWhichScope] : "");
+	return reply_text(area && (iWhichScope == 0 || iWhichScope == 1) ? area->scope[iWhichScope] : "");
 }
 
+/* As DESCEND() in expressions. */
 API const char *sx_Descend(const char *cpKeyString)
 {
-	int i;
+	char *text = reply_text(cpKeyString);
 
-	/* as DESCEND() in expressions: printable characters mirrored, so the text stays printable */
-	text_return(cpKeyString);
-	for(i = 0; textbuffer[i]; i++)
-		if((unsigned char)textbuffer[i] >= 0x20 && (unsigned char)textbuffer[i] <= 0x7E)
-			textbuffer[i] = 0x20 + 0x7E - textbuffer[i];
-	return textbuffer;
+	descend_text(text, strlen(text));
+	return text;
 }
 
 /* ---- collation ---- */
@@ -1162,9 +1138,16 @@ API void sx_AddEtecCollation(void)
 
 /* ---- filters and queries ---- */
 
+static Ryo *ryo_get(int handle)
+{
+	return handle > 0 && handle < MAX_RYO && ryos[handle].used ? &ryos[handle] : NULL;
+}
+
 static int ryo_bit(int handle, int recno)
 {
-	return handle > 0 && handle < MAX_RYO && ryos[handle].used && recno >= 1 && recno <= ryos[handle].size && ryos[handle].bits[recno];
+	Ryo *ryo = ryo_get(handle);
+
+	return ryo && recno >= 1 && recno <= ryo->size && ryo->bits[recno];
 }
 
 int filter_visible(Area *area, int recno, const unsigned char *buffer)
@@ -1192,12 +1175,12 @@ API const char *sx_DBFilter(void)
 {
 	Area *area = current();
 
-	return text_return(area && area->filter ? area->filter : "");
+	return reply_text(area && area->filter ? area->filter : "");
 }
 
 API const char *sx_FilterDlg(int hwnd, const char *cpExpr, const char *cpCaption, short iHasIndexList)
 {
-	return text_return(cpExpr);
+	return reply_text(cpExpr);
 }
 
 /* Shows the records whose field equals the same-named field of the other area's current record. */
@@ -1269,27 +1252,30 @@ API int sx_QueryRecCount(void)
 	return count;
 }
 
+/* An expression in upper case without its blanks, at most size - 1 characters. */
+static void squeeze(const char *expression, char *out, int size)
+{
+	int n;
+
+	for(n = 0; *expression && n < size - 1; expression++)
+		if(*expression != ' ')
+			out[n++] = toupper((unsigned char)*expression);
+	out[n] = 0;
+}
+
 /* Full (2) when the expression is over the controlling order's key expression, else None (0). */
 API short sx_QueryTest(const char *cpExpression)
 {
 	Area *area = current();
 	Order *order = controlling(area);
 	char a[4096], b[4096];
-	const char *p;
-	int n;
 	Value value;
 
 	if(!order || !cpExpression || expression_eval(area, area->record, area->recno, cpExpression, &value))
 		return 0;
 	value_free(&value);
-	for(n = 0, p = cpExpression; *p && n < (int)sizeof a - 1; p++)
-		if(*p != ' ')
-			a[n++] = toupper((unsigned char)*p);
-	a[n] = 0;
-	for(n = 0, p = order->expression; *p && n < (int)sizeof b - 1; p++)
-		if(*p != ' ')
-			b[n++] = toupper((unsigned char)*p);
-	b[n] = 0;
+	squeeze(cpExpression, a, sizeof a);
+	squeeze(order->expression, b, sizeof b);
 	return strstr(a, b) ? 2 : 0;
 }
 
@@ -1298,6 +1284,17 @@ API int sx_GetQueryBit(int lRecNum)
 	Area *area = current();
 
 	return area && area->query && lRecNum >= 1 && lRecNum <= querysize[area_number(area)] ? area->query[lRecNum] : 0;
+}
+
+/* Grows a bitmap by record number to hold recno, the new bits off. */
+static void bits_grow(unsigned char **bits, int *size, int recno)
+{
+	if(recno > *size)
+	{
+		*bits = realloc(*bits, recno + 1);
+		memset(*bits + *size + 1, 0, recno - *size);
+		*size = recno;
+	}
 }
 
 /* Without a query, setting a bit starts one that shows every record. */
@@ -1315,12 +1312,7 @@ API void sx_SetQueryBit(int lRecNum, int bValue)
 		area->query = malloc(*size + 1);
 		memset(area->query, 1, *size + 1);
 	}
-	if(lRecNum > *size)
-	{
-		area->query = realloc(area->query, lRecNum + 1);
-		memset(area->query + *size + 1, 0, lRecNum - *size);
-		*size = lRecNum;
-	}
+	bits_grow(&area->query, size, lRecNum);
 	area->query[lRecNum] = bValue != 0;
 }
 
@@ -1335,11 +1327,6 @@ API int sx_Locate(const char *cpExpression, short iDirection, int bContinue)
 	if(!area)
 		return 0;
 	count = order_sequence(area, &recnos);
-	if(count < 0)
-	{
-		count = area->reccount;
-		recnos = NULL;
-	}
 	if(bContinue)
 		for(i = 0; i < count && at < 0; i++)
 			if((recnos ? recnos[i] : i + 1) == area->recno)
@@ -1374,14 +1361,9 @@ static int evaluate(const char *expression, Value *value)
 
 API int sx_EvalLogical(const char *cpExpression)
 {
-	Value value;
-	int result;
+	Area *area = current();
 
-	if(evaluate(cpExpression, &value))
-		return 0;
-	result = value.type == 'L' && value.number != 0;
-	value_free(&value);
-	return result;
+	return area && expression_true(area, area->record, area->recno, cpExpression);
 }
 
 API double sx_EvalNumeric(const char *cpExpression)
@@ -1400,25 +1382,26 @@ API const char *sx_EvalString(const char *cpExpression)
 {
 	Value value;
 	char buffer[64];
+	const char *text;
 
 	if(evaluate(cpExpression, &value))
-		return text_return("");
+		return reply_text("");
 	if(value.type == 'N')
 	{
 		snprintf(buffer, sizeof buffer, "%.15g", value.number);
-		text_return(buffer);
+		text = reply_text(buffer);
 	}
 	else if(value.type == 'L')
-		text_return(value.number ? "T" : "F");
+		text = reply_text(value.number ? "T" : "F");
 	else if(value.type == 'D')
 	{
 		date_format(value.text, buffer);
-		text_return(buffer);
+		text = reply_text(buffer);
 	}
 	else
-		text_return(value.text);
+		text = reply_text(value.text);
 	value_free(&value);
-	return textbuffer;
+	return text;
 }
 
 API short sx_EvalTest(const char *cpExpression)
@@ -1434,11 +1417,6 @@ API short sx_EvalTest(const char *cpExpression)
 }
 
 /* ---- roll-your-own filters ---- */
-
-static Ryo *ryo_get(short handle)
-{
-	return handle > 0 && handle < MAX_RYO && ryos[handle].used ? &ryos[handle] : NULL;
-}
 
 static short ryo_new(Area *area, int size)
 {
@@ -1495,12 +1473,7 @@ API int sx_RYOFilterSetBit(short iFilterHandle, int lRecNo, short iOnOrOff)
 
 	if(!ryo || lRecNo < 1)
 		return 0;
-	if(lRecNo > ryo->size)
-	{
-		ryo->bits = realloc(ryo->bits, lRecNo + 1);
-		memset(ryo->bits + ryo->size + 1, 0, lRecNo - ryo->size);
-		ryo->size = lRecNo;
-	}
+	bits_grow(&ryo->bits, &ryo->size, lRecNo);
 	ryo->bits[lRecNo] = iOnOrOff != 0;
 	return 1;
 }
@@ -1525,8 +1498,7 @@ API int sx_RYOFilterActivate(short iFilterHandle, short iintOperation)
 		area->ryofilter = iFilterHandle;
 		return 1;
 	}
-	if(ryo->size > active->size)
-		sx_RYOFilterSetBit(area->ryofilter, ryo->size, ryo_bit(area->ryofilter, ryo->size));
+	bits_grow(&active->bits, &active->size, ryo->size);
 	for(recno = 1; recno <= active->size; recno++)
 	{
 		x = active->bits[recno];

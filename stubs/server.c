@@ -9,168 +9,6 @@
 #include <string.h>
 #include "engine.h"
 
-/* The sx_* twins, as src/ApolloAPI.cs declares them (IntPtr text returns are only read). */
-void sx_AddDudenCollation(void);
-void sx_AddEtecCollation(void);
-const char *sx_Alias(short workArea);
-void sx_Append(void);
-void sx_AppendBlank(void);
-short sx_AppendBlankEx(void);
-short sx_AppendEx(void);
-short sx_AppendFrom(const char *filename, short sourceType, const char *scopeExpr);
-const char *sx_BaseDate(void);
-const char *sx_BaseName(void);
-int sx_BlobToFile(const char *fieldName, const char *filename);
-int sx_Bof(void);
-void sx_Close(void);
-void sx_CloseIndexes(void);
-void sx_Commit(void);
-int sx_CommitLevel(int newLevel);
-int sx_CopyFile(const char *toFileName);
-int sx_CopyFileText(const char *cpTextFileName, short iFileType);
-int sx_CopyStructure(const char *cpFilename, const char *cpAlias);
-int sx_CopyStructureExtended(const char *cpFilename);
-int sx_Count(void);
-int sx_CreateExec(void);
-void sx_CreateField(const char *cpName, const char *cpType, short iLength, short iDecimals);
-int sx_CreateFrom(const char *cpFilename, const char *cpAlias, const char *cpStruFile, short iRdeType);
-short sx_CreateNew(const char *cpFilename, const char *cpAlias, short iRdeType, short iNumFields);
-short sx_CreateNewEx(const char *cpFilename, const char *cpAlias, short iRdeType, short iNumFields, int64_t uiMode);
-const char *sx_DBFilter(void);
-void sx_DBRlockList(int64_t *vpVar);
-int sx_DbfDecrypt(void);
-int sx_DbfEncrypt(void);
-const char *sx_Decrypt(const char *cpBuffer, const char *cpPassword, int iBuffLen);
-void sx_Delete(void);
-int sx_Deleted(void);
-const char *sx_Descend(const char *cpKeyString);
-short sx_Empty(const char *cpFieldName);
-const char *sx_Encrypt(const char *cpBuffer, const char *cpPassword, int iBuffLen);
-int sx_Eof(void);
-short sx_ErrorLevel(short iErrorLevel);
-int sx_EvalLogical(const char *cpExpression);
-double sx_EvalNumeric(const char *cpExpression);
-const char *sx_EvalString(const char *cpExpression);
-short sx_EvalTest(const char *cpExpression);
-short sx_FieldCount(void);
-short sx_FieldDecimals(const char *cpFieldName);
-const char *sx_FieldName(short uiFieldNum);
-short sx_FieldNum(const char *cpFieldName);
-short sx_FieldOffset(const char *cpFieldName);
-const char *sx_FieldType(const char *cpFieldName);
-short sx_FieldWidth(const char *cpFieldName);
-int sx_FilterAlias(const char *cpAliasName, const char *cpFieldName);
-const char *sx_FilterDlg(int hwnd, const char *cpExpr, const char *cpCaption, short iHasIndexList);
-int sx_Flock(void);
-int sx_Found(void);
-int sx_GetBitMap(const char *cpFieldName, int hwnd);
-int sx_GetBlob(const char *cpFieldName, unsigned char *vpVar);
-int sx_GetBlobLength(const char *cpFieldName);
-const char *sx_GetByte(const char *cpFieldName);
-int sx_GetDateFormat(void);
-int sx_GetDateJulian(const char *cpFieldName);
-const char *sx_GetDateString(const char *cpFieldName);
-double sx_GetDouble(const char *cpFieldName);
-short sx_GetInteger(const char *cpFieldName);
-short sx_GetLogical(const char *cpFieldName);
-int sx_GetLong(const char *cpFieldName);
-const char *sx_GetMemo(const char *cpFieldName, short LineWidth);
-int sx_GetQueryBit(int lRecNum);
-void sx_GetRecord(unsigned char *cpRecord);
-const char *sx_GetScope(short iWhichScope);
-const char *sx_GetTrimString(const char *cpFieldName);
-void sx_GetUDFPath(const char *cpTagName, short uiMaxPathLen);
-void sx_Go(int lRecNum);
-void sx_GoBottom(void);
-void sx_GoTop(void);
-short sx_Index(const char *cpFilename, const char *cpExpr, short iOption, int bDescend, const char *cpCondition);
-void sx_IndexClose(void);
-const char *sx_IndexCondition(void);
-int sx_IndexFlip(void);
-const char *sx_IndexKey(void);
-const char *sx_IndexKeyField(void);
-const char *sx_IndexName(short iIndex);
-short sx_IndexOpen(const char *cpFilename);
-short sx_IndexOrd(void);
-short sx_IndexTag(const char *cpFilename, const char *cpTagName, const char *cpExpr, short iOption, int bDescend, const char *cpCondition);
-short sx_IndexType(void);
-int sx_IsEncrypted(short iFileOrRec);
-int sx_IsNull(const char *sFieldName);
-int sx_KeyAdd(const char *cpTagName);
-const char *sx_KeyData(void);
-int sx_KeyDrop(const char *cpTagName);
-short sx_KeyLength(void);
-int sx_Locate(const char *cpExpression, short iDirection, int bContinue);
-short sx_LockCount(void);
-int sx_Locked(int lRecNum);
-int sx_OrderRecNo(void);
-void sx_Pack(void);
-int sx_PutBlob(const char *cpFieldName, unsigned char *vpData, int lSize);
-void sx_PutDateString(const char *cpFieldName, const char *vpData);
-void sx_PutDouble(const char *cpFieldName, double vpData);
-void sx_PutLogical(const char *cpFieldName, short vpData);
-void sx_PutLong(const char *cpFieldName, int vpData);
-void sx_PutMemo(const char *cpFieldName, const char *vpData);
-void sx_PutRecord(unsigned char *cpRecord);
-void sx_PutString(const char *cpFieldName, const char *vpData);
-int sx_Query(const char *cpExpression);
-int sx_QueryRecCount(void);
-short sx_QueryTest(const char *cpExpression);
-int sx_RYOFilterActivate(short iFilterHandle, short iintOperation);
-short sx_RYOFilterCopy(void);
-short sx_RYOFilterCreate(void);
-int sx_RYOFilterDestroy(short iFilterHandle);
-int sx_RYOFilterGetBit(short iFilterHandle, int lRecNo);
-int sx_RYOFilterRestore(const char *cpFilename);
-int sx_RYOFilterSave(short iFilterHandle, const char *cpFilename);
-int sx_RYOFilterSetBit(short iFilterHandle, int lRecNo, short iOnOrOff);
-int sx_RYOKeyAdd(const char *cpTagName, const char *cpKey);
-int sx_RYOKeyDrop(const char *cpTagName);
-int sx_RecCount(void);
-int sx_RecNo(void);
-int sx_RecSize(void);
-void sx_Recall(void);
-void sx_Reindex(void);
-int sx_Rlock(int lRecNum);
-int sx_Seek(const char *cpKeyValue);
-short sx_SeekBin(const char *cpKeyValue, short iLength);
-short sx_Select(short uiBaseArea);
-void sx_SetCentury(short iValue);
-short sx_SetCollationRule(short lRuleType, const char *cpSrcSymbSet, const char *cpDstSymbSet, short bResetPrev, short bOem, short lReserved);
-void sx_SetDateFormat(short uiDateType);
-void sx_SetDeleted(short uiDeleted);
-short sx_SetEpoch(short iBaseYear);
-void sx_SetExact(short uiOnOff);
-void sx_SetFilter(const char *cpExpression);
-void sx_SetGaugeHook(int hwndGauge);
-short sx_SetHandles(short iNumHandles);
-void sx_SetLockTimeout(short iSeconds);
-void sx_SetMachineCollation(void);
-short sx_SetMemoBlockSize(short iBlockSize);
-short sx_SetOrder(short iIndex);
-void sx_SetPassword(const char *cpEncodeKey);
-void sx_SetQueryBit(int lRecNum, int bValue);
-void sx_SetRelation(short uiChildArea, const char *cpKeyExpr);
-int sx_SetScope(const char *cpLowVal, const char *cpHighVal);
-void sx_SetSoftSeek(short uiOnOff);
-void sx_SetSystemCollation(void);
-void sx_SetTranslate(short uiOnOff);
-void sx_SetTurboRead(short uiOnOff);
-void sx_Skip(int lNumRecs);
-int sx_SysProp(uint16_t uiOnOff, int vpData);
-short sx_TagArea(const char *cpTagName);
-const char *sx_TagName(short iIndex);
-void sx_Unlock(int lRecNum);
-short sx_Use(const char *cpFilename, const char *cpAlias, short iOpenMode, short iRdeType);
-short sx_WorkArea(const char *cpAlias);
-void sx_Zap(void);
-
-/* Text of an sx_* call as a string the runtime frees. */
-static char *text(const char *s)
-{
-	return strdup(s ? s : "");
-}
-
 API void vs_AddDudenCollation(void)
 {
 	sx_AddDudenCollation();
@@ -183,7 +21,7 @@ API void vs_AddEtecCollation(void)
 
 API char *vs_Alias(short uiWorkArea)
 {
-	return text(sx_Alias(uiWorkArea));
+	return strdup(sx_Alias(uiWorkArea));
 }
 
 API void vs_Append(void)
@@ -213,12 +51,12 @@ API int vs_AppendFrom(const char *cpFilename, short iSourceType, const char *cpS
 
 API char *vs_BaseDate(void)
 {
-	return text(sx_BaseDate());
+	return strdup(sx_BaseDate());
 }
 
 API char *vs_BaseName(void)
 {
-	return text(sx_BaseName());
+	return strdup(sx_BaseName());
 }
 
 API int vs_BlobToFile(const char *cpFieldName, const char *cpFilename)
@@ -303,7 +141,7 @@ API short vs_CreateNewEx(const char *cpFilename, const char *cpAlias, short iRde
 
 API char *vs_DBFilter(void)
 {
-	return text(sx_DBFilter());
+	return strdup(sx_DBFilter());
 }
 
 API void vs_DBRlockList(int64_t *vpVar)
@@ -323,7 +161,7 @@ API int vs_DbfEncrypt(void)
 
 API char *vs_Decrypt(const char *cpBuffer, const char *cpPassword, int iBuffLen)
 {
-	return text(sx_Decrypt(cpBuffer, cpPassword, iBuffLen));
+	return strdup(sx_Decrypt(cpBuffer, cpPassword, iBuffLen));
 }
 
 API void vs_Delete(void)
@@ -338,7 +176,7 @@ API int vs_Deleted(void)
 
 API char *vs_Descend(const char *cpKeyString)
 {
-	return text(sx_Descend(cpKeyString));
+	return strdup(sx_Descend(cpKeyString));
 }
 
 API int vs_Empty(const char *cpFieldName)
@@ -348,7 +186,7 @@ API int vs_Empty(const char *cpFieldName)
 
 API char *vs_Encrypt(const char *cpBuffer, const char *cpPassword, int iBuffLen)
 {
-	return text(sx_Encrypt(cpBuffer, cpPassword, iBuffLen));
+	return strdup(sx_Encrypt(cpBuffer, cpPassword, iBuffLen));
 }
 
 API int vs_Eof(void)
@@ -373,7 +211,7 @@ API double vs_EvalNumeric(const char *cpExpression)
 
 API char *vs_EvalString(const char *cpExpression)
 {
-	return text(sx_EvalString(cpExpression));
+	return strdup(sx_EvalString(cpExpression));
 }
 
 API short vs_EvalTest(const char *cpExpression)
@@ -393,7 +231,7 @@ API short vs_FieldDecimals(const char *cpFieldName)
 
 API char *vs_FieldName(short uiFieldNum)
 {
-	return text(sx_FieldName(uiFieldNum));
+	return strdup(sx_FieldName(uiFieldNum));
 }
 
 API short vs_FieldNum(const char *cpFieldName)
@@ -408,7 +246,7 @@ API short vs_FieldOffset(const char *cpFieldName)
 
 API char *vs_FieldType(const char *cpFieldName)
 {
-	return text(sx_FieldType(cpFieldName));
+	return strdup(sx_FieldType(cpFieldName));
 }
 
 API short vs_FieldWidth(const char *cpFieldName)
@@ -423,7 +261,7 @@ API int vs_FilterAlias(const char *cpAliasName, const char *cpFieldName)
 
 API char *vs_FilterDlg(int hwnd, const char *cpExpr, const char *cpCaption, short iHasIndexList)
 {
-	return text(sx_FilterDlg(hwnd, cpExpr, cpCaption, iHasIndexList));
+	return strdup(sx_FilterDlg(hwnd, cpExpr, cpCaption, iHasIndexList));
 }
 
 API int vs_Flock(void)
@@ -453,7 +291,7 @@ API int vs_GetBlobLength(const char *cpFieldName)
 
 API char *vs_GetByte(const char *cpFieldName)
 {
-	return text(sx_GetByte(cpFieldName));
+	return strdup(sx_GetByte(cpFieldName));
 }
 
 API int vs_GetDateFormat(void)
@@ -468,7 +306,7 @@ API int vs_GetDateJulian(const char *cpFieldName)
 
 API char *vs_GetDateString(const char *cpFieldName)
 {
-	return text(sx_GetDateString(cpFieldName));
+	return strdup(sx_GetDateString(cpFieldName));
 }
 
 API double vs_GetDouble(const char *cpFieldName)
@@ -493,7 +331,7 @@ API int vs_GetLong(const char *cpFieldName)
 
 API char *vs_GetMemo(const char *cpFieldName, short LineWidth)
 {
-	return text(sx_GetMemo(cpFieldName, LineWidth));
+	return strdup(sx_GetMemo(cpFieldName, LineWidth));
 }
 
 API int vs_GetQueryBit(int lRecNum)
@@ -508,7 +346,7 @@ API void vs_GetRecord(unsigned char *cpRecord)
 
 API char *vs_GetScope(short iWhichScope)
 {
-	return text(sx_GetScope(iWhichScope));
+	return strdup(sx_GetScope(iWhichScope));
 }
 
 API void vs_GetUDFPath(const char *cpTagName, short uiMaxPathLen)
@@ -543,7 +381,7 @@ API void vs_IndexClose(void)
 
 API char *vs_IndexCondition(void)
 {
-	return text(sx_IndexCondition());
+	return strdup(sx_IndexCondition());
 }
 
 API int vs_IndexFlip(void)
@@ -553,17 +391,17 @@ API int vs_IndexFlip(void)
 
 API char *vs_IndexKey(void)
 {
-	return text(sx_IndexKey());
+	return strdup(sx_IndexKey());
 }
 
 API char *vs_IndexKeyField(void)
 {
-	return text(sx_IndexKeyField());
+	return strdup(sx_IndexKeyField());
 }
 
 API char *vs_IndexName(short iIndex)
 {
-	return text(sx_IndexName(iIndex));
+	return strdup(sx_IndexName(iIndex));
 }
 
 API short vs_IndexOpen(const char *cpFilename)
@@ -603,7 +441,7 @@ API int vs_KeyAdd(const char *cpTagName)
 
 API char *vs_KeyData(void)
 {
-	return text(sx_KeyData());
+	return strdup(sx_KeyData());
 }
 
 API int vs_KeyDrop(const char *cpTagName)
@@ -908,7 +746,7 @@ API short vs_TagArea(const char *cpTagName)
 
 API char *vs_TagName(short iIndex)
 {
-	return text(sx_TagName(iIndex));
+	return strdup(sx_TagName(iIndex));
 }
 
 API void vs_Unlock(int lRecNum)
@@ -971,10 +809,9 @@ API short vs_UseDotNet(const char *cpFolder, const char *cpTable, short iOpenMod
 	char path[PATH_LENGTH], alias[64];
 	const char *folder = cpFolder ? cpFolder : "";
 	const char *table = cpTable ? cpTable : "";
-	const char *base = strrchr(table, '/');
+	const char *backslash = strrchr(table, '\\');
 	size_t n = strlen(folder);
 	short area;
-	char *dot;
 
 	if(n == 0 || folder[n - 1] == '/' || folder[n - 1] == '\\')
 	{
@@ -984,19 +821,9 @@ API short vs_UseDotNet(const char *cpFolder, const char *cpTable, short iOpenMod
 	{
 		snprintf(path, sizeof path, "%s/%s", folder, table);
 	}
-	base = base ? base + 1 : table;
-	if(strrchr(base, '\\'))
-	{
-		base = strrchr(base, '\\') + 1;
-	}
-	keep(alias, base, sizeof alias);
-	dot = strrchr(alias, '.');
-	if(dot)
-	{
-		*dot = 0;
-	}
+	base_name(alias, sizeof alias, backslash ? backslash + 1 : table);
 	area = sx_Use(path, alias, iOpenMode, iRdeType);
-	if(area > 0 && area <= MAX_AREAS)
+	if(area)
 	{
 		keep(remotes[area].host, ConnectionHost, sizeof remotes[area].host);
 		keep(remotes[area].user, ConnectionUser, sizeof remotes[area].user);

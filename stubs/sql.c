@@ -13,20 +13,6 @@
 #include <sqlite3.h>
 #include "engine.h"
 
-/* The table engine's calls that write back, as src/ApolloAPI.cs declares them. */
-void sx_Go(int lRecNum);
-void sx_AppendBlank(void);
-void sx_Delete(void);
-void sx_Commit(void);
-void sx_SetPassword(const char *cpEncodeKey);
-void sx_PutString(const char *cpFieldName, const char *vpData);
-void sx_PutDouble(const char *cpFieldName, double vpData);
-void sx_PutLong(const char *cpFieldName, int vpData);
-void sx_PutLogical(const char *cpFieldName, short vpData);
-void sx_PutDateString(const char *cpFieldName, const char *vpData);
-void sx_PutMemo(const char *cpFieldName, const char *vpData);
-int sx_PutBlob(const char *cpFieldName, unsigned char *vpData, int lSize);
-
 /* A value: a parameter, or a cell of the result. */
 typedef struct
 {
@@ -386,7 +372,6 @@ static void bind_field(sqlite3_stmt *stmt, int i, Area *area, const unsigned cha
 	Value v;
 	int n;
 
-	memset(&v, 0, sizeof v);
 	field_value(area, buffer, f, &v);
 	switch(f->type)
 	{
@@ -399,7 +384,7 @@ static void bind_field(sqlite3_stmt *stmt, int i, Area *area, const unsigned cha
 		sqlite3_bind_int64(stmt, i, (sqlite3_int64)v.number);
 		break;
 	case 'D':
-		if(v.text && isdigit((unsigned char)v.text[0]))
+		if(isdigit((unsigned char)v.text[0]))
 		{
 			char date[16];
 
@@ -409,18 +394,18 @@ static void bind_field(sqlite3_stmt *stmt, int i, Area *area, const unsigned cha
 		break;
 	case 'B':
 	case 'G':
-		sqlite3_bind_blob(stmt, i, v.text ? v.text : "", v.text ? v.length : 0, SQLITE_TRANSIENT);
+		sqlite3_bind_blob(stmt, i, v.text, v.length, SQLITE_TRANSIENT);
 		break;
 	case 'M':
-		sqlite3_bind_text(stmt, i, v.text ? v.text : "", v.text ? v.length : 0, SQLITE_TRANSIENT);
+		sqlite3_bind_text(stmt, i, v.text, v.length, SQLITE_TRANSIENT);
 		break;
 	default:
-		n = v.text ? v.length : 0;
+		n = v.length;
 		while(n > 0 && v.text[n - 1] == ' ')
 		{
 			n--;
 		}
-		sqlite3_bind_text(stmt, i, v.text ? v.text : "", n, SQLITE_TRANSIENT);
+		sqlite3_bind_text(stmt, i, v.text, n, SQLITE_TRANSIENT);
 		break;
 	}
 	value_free(&v);
@@ -443,7 +428,7 @@ static int load(Query *q, sqlite3 *db, const char *path, const char *name, int t
 	unsigned char *buffer;
 	Loaded *l;
 	Area *area;
-	int a, i, recno, saved;
+	int a, i, recno;
 
 	a = area_open(path, "", 0, type);
 	if(!a)
@@ -452,12 +437,9 @@ static int load(Query *q, sqlite3 *db, const char *path, const char *name, int t
 		return -1;
 	}
 	area = &areas[a];
-	if(password && *password)
+	if(password)
 	{
-		saved = selected;
-		selected = a;
-		sx_SetPassword(password);
-		selected = saved;
+		snprintf(area->password, sizeof area->password, "%s", password);
 	}
 	sql = malloc(64 + strlen(name) + area->fieldcount * 80);
 	p = sql + sprintf(sql, "CREATE TABLE \"%s\" (", name);
@@ -540,20 +522,6 @@ static int dbf_name(const char *file)
 	size_t n = strlen(file);
 
 	return n > 4 && strcasecmp(file + n - 4, ".dbf") == 0;
-}
-
-/* The file's base name without folder and extension. */
-static void base_name(char *name, size_t size, const char *path)
-{
-	const char *base = strrchr(path, '/');
-	char *dot;
-
-	snprintf(name, size, "%s", base ? base + 1 : path);
-	dot = strrchr(name, '.');
-	if(dot)
-	{
-		*dot = 0;
-	}
 }
 
 /* Loads the added tables, or else every .dbf table of the database folder that opens. */
@@ -771,14 +739,30 @@ static int truth(sqlite3_stmt *stmt, int i)
 	return sqlite3_column_double(stmt, i) != 0;
 }
 
+/* The first eight digits of a date such as 'YYYY-MM-DD' as "YYYYMMDD"; 0 when there are fewer. */
+static int date_digits(const char *text, char *ymd)
+{
+	int n = 0;
+
+	for(; text && *text && n < 8; text++)
+	{
+		if(isdigit((unsigned char)*text))
+		{
+			ymd[n++] = *text;
+		}
+	}
+	ymd[n] = 0;
+	return n == 8;
+}
+
 /* Writes a row of the SQL table into the current record, field by field. */
 static void put_row(Area *area, sqlite3_stmt *stmt, int appended)
 {
-	char ymd[16], date[32];
-	const unsigned char *s, *p;
+	const unsigned char *s;
+	char ymd[9];
 	Field *f;
 	Value v;
-	int i, n, size, century;
+	int i, n, size;
 
 	for(i = 0; i < area->fieldcount; i++)
 	{
@@ -796,25 +780,8 @@ static void put_row(Area *area, sqlite3_stmt *stmt, int appended)
 			sx_PutLogical(f->name, truth(stmt, i));
 			break;
 		case 'D':
-			s = sqlite3_column_text(stmt, i);
-			for(n = 0, p = s; p && *p && n < 8; p++)
-			{
-				if(isdigit(*p))
-				{
-					ymd[n++] = *p;
-				}
-			}
-			ymd[n] = 0;
-			date[0] = 0;
-			/* In the date format, with the century so that the year stays whole. */
-			century = settings.century;
-			settings.century = 1;
-			if(n == 8)
-			{
-				date_format(ymd, date);
-			}
-			sx_PutDateString(f->name, date);
-			settings.century = century;
+			/* YYYYMMDD, which the date parser takes whatever the date format */
+			sx_PutDateString(f->name, date_digits((const char *)sqlite3_column_text(stmt, i), ymd) ? ymd : "");
 			break;
 		case 'M':
 		case 'B':
@@ -822,7 +789,6 @@ static void put_row(Area *area, sqlite3_stmt *stmt, int appended)
 			/* Memo and blob data go to the side file only when they changed. */
 			s = f->type == 'M' ? sqlite3_column_text(stmt, i) : sqlite3_column_blob(stmt, i);
 			size = sqlite3_column_bytes(stmt, i);
-			memset(&v, 0, sizeof v);
 			field_value(area, area->record, f, &v);
 			n = appended ? size == 0 : v.length == size && (size == 0 || memcmp(v.text, s, size) == 0);
 			value_free(&v);
@@ -1126,19 +1092,9 @@ API int vs_sql_GetBoolean(int QueryID, int FieldNo)
 API int64_t vs_sql_GetDate(int QueryID, int FieldNo)
 {
 	Cell *c = cell(QueryID, FieldNo);
-	int64_t date = 0;
-	const char *p;
-	int n = 0;
+	char ymd[9];
 
-	for(p = c && c->data ? c->data : ""; *p && n < 8; p++)
-	{
-		if(isdigit((unsigned char)*p))
-		{
-			date = date * 10 + *p - '0';
-			n++;
-		}
-	}
-	return n == 8 ? date : 0;
+	return date_digits(c ? c->data : NULL, ymd) ? atoll(ymd) : 0;
 }
 
 API int vs_sql_GetBlobLength(int QueryID, int FieldNo)
