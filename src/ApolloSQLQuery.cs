@@ -140,16 +140,26 @@ namespace Apollo
 			get { return ApolloAPI.vs_sql_FieldCount(ID); }
 		}
 
-		public string FieldName(int i)
+		/// <summary>A text call's result: it copies what fits and returns the full length, or -1 for SQL NULL.</summary>
+		private delegate int TextCall(int queryID, int fieldNo, StringBuilder buffer, int length);
+
+		private string Text(int i, TextCall call)
 		{
 			StringBuilder sb = new StringBuilder(256);
-			int len = ApolloAPI.vs_sql_FieldName(ID, i + 1, sb, sb.Capacity);
+			int len = call(ID, i + 1, sb, sb.Capacity);
+			if (len < 0)
+				return null;
 			if (len >= sb.Capacity)
 			{
 				sb = new StringBuilder(len + 1);
-				ApolloAPI.vs_sql_FieldName(ID, i + 1, sb, sb.Capacity);
+				call(ID, i + 1, sb, sb.Capacity);
 			}
 			return sb.ToString();
+		}
+
+		public string FieldName(int i)
+		{
+			return Text(i, ApolloAPI.vs_sql_FieldName);
 		}
 
 		public ApolloDBType FieldType(int i)
@@ -171,31 +181,13 @@ namespace Apollo
 		/// <summary>The value of a Character column, or null for SQL NULL.</summary>
 		public string GetString(int i)
 		{
-			StringBuilder sb = new StringBuilder(256);
-			int len = ApolloAPI.vs_sql_GetString(ID, i + 1, sb, sb.Capacity);
-			if (len < 0)
-				return null;
-			if (len >= sb.Capacity)
-			{
-				sb = new StringBuilder(len + 1);
-				ApolloAPI.vs_sql_GetString(ID, i + 1, sb, sb.Capacity);
-			}
-			return sb.ToString();
+			return Text(i, ApolloAPI.vs_sql_GetString);
 		}
 
 		/// <summary>The value of a Memo column, or null for SQL NULL.</summary>
 		public string GetMemo(int i)
 		{
-			StringBuilder sb = new StringBuilder(256);
-			int len = ApolloAPI.vs_sql_GetMemo(ID, i + 1, sb, sb.Capacity);
-			if (len < 0)
-				return null;
-			if (len >= sb.Capacity)
-			{
-				sb = new StringBuilder(len + 1);
-				ApolloAPI.vs_sql_GetMemo(ID, i + 1, sb, sb.Capacity);
-			}
-			return sb.ToString();
+			return Text(i, ApolloAPI.vs_sql_GetMemo);
 		}
 
 		public int GetInteger(int i)
