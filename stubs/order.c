@@ -710,19 +710,17 @@ static int order_seek(Area *area, const char *text, int length, int softseek)
 
 void relation_sync(Area *area)
 {
-	static int depth;	/* relations that lead back to an area stop after one round */
+	static unsigned char syncing[MAX_AREAS + 1];	/* a relation never moves an area whose sync is under way */
 	int i;
 
-	if(depth > MAX_AREAS)
-		return;
-	depth++;
+	syncing[area - areas] = 1;
 	for(i = 0; i < area->relationcount; i++)
 	{
 		Area *child = &areas[area->relationchild[i]];
 		Value value;
 		char *key;
 
-		if(!child->used)
+		if(!child->used || syncing[child - areas])
 			continue;
 		if(area->eof || expression_eval(area, area->record, area->recno, area->relationexpression[i], &value))
 		{
@@ -751,7 +749,7 @@ void relation_sync(Area *area)
 		}
 		value_free(&value);
 	}
-	depth--;
+	syncing[area - areas] = 0;
 }
 
 API int sx_Seek(const char *cpKeyValue)

@@ -130,6 +130,12 @@ namespace Apollo.Tests
 			Assert.Equal("ann", child.GetString("NAME"));
 			parent.Skip();
 			Assert.True(child.EOF());
+			// Relations back to the parent do not move it again.
+			child.SetRelation(parent.TableWorkArea, "AGE");
+			child.SetRelation(parent.TableWorkArea, "AGE");
+			parent.Go(2);
+			Assert.Equal("ann", child.GetString("NAME"));
+			Assert.Equal(2, parent.RecNo);
 			child.Close();
 			ApolloTable other = Make(dir, "o.dbf", "q:1", "r:2");
 			parent.GoTop();
