@@ -44,8 +44,8 @@ namespace Apollo
 				DbConnectionStringBuilder builder = new DbConnectionStringBuilder();
 				builder.ConnectionString = value ?? "";
 				// A new string replaces all the settings: keys it leaves out take their defaults.
-				database.AccessMethod = ApolloAccessMethod.Local;
-				database = new ApolloDatabase(this);
+				// They are read into a new database, which replaces the old one only once all are read.
+				ApolloDatabase database = new ApolloDatabase(this);
 				object v;
 				if (builder.TryGetValue("Data Source", out v))
 					database.Database = v.ToString();
@@ -69,6 +69,8 @@ namespace Apollo
 					database.TableType = (ApolloTableType)Enum.Parse(typeof(ApolloTableType), v.ToString(), true);
 				if (builder.TryGetValue("Deleted", out v))
 					database.Deleted = bool.Parse(v.ToString());
+				this.database.AccessMethod = ApolloAccessMethod.Local;
+				this.database = database;
 				connectionString = value ?? "";
 			}
 		}

@@ -221,7 +221,7 @@ namespace Apollo
 
 		public long GetInt64(int i)
 		{
-			return query.GetInteger(i);
+			return (long)query.GetDouble(i);
 		}
 
 		public bool GetBoolean(int i)

@@ -1067,17 +1067,19 @@ API void sx_CreateField(const char *name, const char *type, short length, short 
 	normalize_field(field);
 }
 
-/* Writes the table and opens it in the same area, which keeps its commit level. */
+/* Writes the table and opens it in the same area, which keeps its commit level; a failed write leaves the area as it was. */
 static int create_in(int n, const char *path, Field *fields, int count, const char *alias, int type)
 {
 	char file[PATH_LENGTH], name[64];
-	int ok, level = areas[n].commitlevel;
+	int level = areas[n].commitlevel;
 
 	snprintf(file, sizeof file, "%s", path);
 	snprintf(name, sizeof name, "%s", alias ? alias : "");
-	ok = write_table(file, fields, count, type);
+	if(!write_table(file, fields, count, type))
+		return 0;
+	order_close_all(&areas[n]);
 	free_area(&areas[n]);
-	if(!ok || !open_in(n, file, name, 0, type))
+	if(!open_in(n, file, name, 0, type))
 	{
 		if(selected == n)
 			selected = 0;
@@ -1092,16 +1094,10 @@ static int create_in(int n, const char *path, Field *fields, int count, const ch
 API int sx_CreateExec(void)
 {
 	Area *area = current();
-	Field *fields;
-	int ok;
 
 	if(!area || area->file)
 		return 0;
-	fields = area->fields;
-	area->fields = NULL;
-	ok = create_in(selected, area->path, fields, area->fieldcount, area->alias, area->type);
-	free(fields);
-	return ok;
+	return create_in(selected, area->path, area->fields, area->fieldcount, area->alias, area->type);
 }
 
 /* Writes an empty table and opens it exclusively in a free area; NULL when either fails. */
@@ -1185,7 +1181,6 @@ API int sx_CreateFrom(const char *file, const char *alias, const char *structure
 		return 0;
 	}
 	n = area - areas;
-	order_close_all(area);
 	ok = create_in(n, file, fields, count, alias, type > 0 ? type : area->type);
 	free(fields);
 	return ok;
@@ -1356,7 +1351,7 @@ API const char *sx_GetTrimString(const char *name)
 
 	if(!field)
 		return reply_text("");
-	text = field_text(area, area->record, field);
+	text = memo_field(field) || field->type == 'I' ? field_text(area, area->record, field) : raw_text(area->record, field);
 	trim_right(text);
 	result = reply_text(text);
 	free(text);

@@ -10,6 +10,7 @@
 #include <stdlib.h>
 #include <string.h>
 #include <strings.h>
+#include <unistd.h>
 #include <sqlite3.h>
 #include "engine.h"
 
@@ -524,6 +525,34 @@ static int dbf_name(const char *file)
 	return n > 4 && strcasecmp(file + n - 4, ".dbf") == 0;
 }
 
+/* A path whose file is missing takes the name of its folder's file that matches it in any case. */
+static void any_case(char *path)
+{
+	char *slash = strrchr(path, '/');
+	struct dirent *entry;
+	DIR *dir;
+
+	if(access(path, F_OK) == 0 || !slash)
+	{
+		return;
+	}
+	*slash = 0;
+	dir = opendir(*path ? path : "/");
+	*slash = '/';
+	while(dir && (entry = readdir(dir)) != NULL)
+	{
+		if(strcasecmp(entry->d_name, slash + 1) == 0)
+		{
+			snprintf(slash + 1, PATH_LENGTH - (slash + 1 - path), "%s", entry->d_name);
+			break;
+		}
+	}
+	if(dir)
+	{
+		closedir(dir);
+	}
+}
+
 /* Loads the added tables, or else every .dbf table of the database folder that opens. */
 static int load_all(Query *q, sqlite3 *db, char **err)
 {
@@ -542,6 +571,7 @@ static int load_all(Query *q, sqlite3 *db, char **err)
 		{
 			strncat(path, ".dbf", PATH_LENGTH - strlen(path) - 1);
 		}
+		any_case(path);
 		if(*e->alias)
 		{
 			snprintf(name, sizeof name, "%s", e->alias);
@@ -694,7 +724,7 @@ static int keep(Query *q, sqlite3_stmt *stmt)
 		q->rows++;
 	}
 	/*
-	 * A computed column: I, N, B or C by its first value, N when a later one is real;
+	 * A computed column: I, N, B or C by its first value, N when one is real or past 32 bits;
 	 * 10, 20, or the longest value wide.
 	 */
 	for(i = 0; i < n; i++)
@@ -712,7 +742,7 @@ static int keep(Query *q, sqlite3_stmt *stmt)
 			{
 				type = c->type == SQLITE_INTEGER ? 'I' : c->type == SQLITE_FLOAT ? 'N' : c->type == SQLITE_BLOB ? 'B' : 'C';
 			}
-			else if(type == 'I' && c->type == SQLITE_FLOAT)
+			if(type == 'I' && (c->type == SQLITE_FLOAT || c->integer != (int32_t)c->integer))
 			{
 				type = 'N';
 			}

@@ -52,6 +52,7 @@ namespace Apollo.Tests
 				Assert.Equal(3, t.RecNo);
 				Assert.Equal("Bob", t.GetString("NAME"));
 				Assert.Equal(22.5, t.GetDouble("AGE"));
+				Assert.Equal(" 22.5", t.GetString("AGE"));
 				Assert.Equal(2, t.GetInteger("KIDS"));
 				Assert.Equal("2", t.GetString("KIDS"));
 				Assert.True(t.GetBoolean("OK"));
@@ -84,6 +85,11 @@ namespace Apollo.Tests
 			c.Open();
 			Assert.Equal(ConnectionState.Open, c.State);
 			c.Close();
+			// A rejected string changes nothing.
+			string before = c.ConnectionString;
+			Assert.Throws<FormatException>(() => c.ConnectionString = "Data Source=" + dir + "other;Port=eighty");
+			Assert.Equal(dir, c.Database);
+			Assert.Equal(before, c.ConnectionString);
 
 			e = Assert.Throws<ApolloException>(() => new ApolloConnection("AccessMethod=Server").Open());
 			Assert.Equal("Must specify a DataSource prior to Open", e.Message);

@@ -184,6 +184,18 @@ namespace Apollo.Tests
 			c.Open();
 			Assert.Equal(3, Command(c, "SELECT COUNT(*) FROM other").ExecuteScalar());
 			c.Close();
+
+			// A listed name finds its file in any case.
+			ApolloTable up = new ApolloTable();
+			up.CreateNew(dir + "UP.DBF", "up", ApolloTableType.Fox, 1);
+			up.CreateField("N", ApolloDBType.Numeric, 3, 0);
+			up.CreateExec();
+			up.AppendBlank();
+			up.Close();
+			c.ConnectionString = "Data Source=" + dir + ";TableList=up";
+			c.Open();
+			Assert.Equal(1, Command(c, "SELECT COUNT(*) FROM up").ExecuteScalar());
+			c.Close();
 		}
 
 		[Fact]
@@ -199,6 +211,12 @@ namespace Apollo.Tests
 			Assert.Equal("near \"SELEC\": syntax error", e.Message);
 			Assert.IsType<ApolloTransaction>(c.BeginTransaction());
 			Assert.Equal(3, Command(c, "SELECT COUNT(*) FROM people WHERE AGE < :big", "big", 5000000000L).ExecuteScalar());
+			using (IDataReader big = Command(c, "SELECT SUM(2000000000) FROM people").ExecuteReader())
+			{
+				Assert.True(big.Read());
+				Assert.Equal(6000000000.0, big.GetValue(0));
+				Assert.Equal(6000000000L, big.GetInt64(0));
+			}
 			IDataReader r = Command(c, "SELECT NAME FROM people").ExecuteReader(CommandBehavior.CloseConnection);
 			r.Close();
 			Assert.Throws<InvalidOperationException>(() => r.Read());

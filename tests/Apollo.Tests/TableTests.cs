@@ -90,6 +90,8 @@ namespace Apollo.Tests
 			t.Open();
 			t.Go(2);
 			Assert.Equal("Bob", t.GetTrimString("NAME"));
+			Assert.Equal("    1.50", t.GetString("AMT"));
+			Assert.Equal("1.50", t.GetTrimString("AMT"));
 			Assert.Equal(1.5, t.GetDouble("AMT"));
 			Assert.Equal(10L, t.GetInteger("QTY"));
 			Assert.Equal(10, t.GetShort("QTY"));
@@ -154,8 +156,15 @@ namespace Apollo.Tests
 			Assert.Equal(ApolloDBType.Memo, s.FieldType("NOTE"));
 			s.Close();
 
+			// A failed create keeps its own area and leaves the table opened after it alone.
+			ApolloTable bad = new ApolloTable();
+			bad.CreateNew(dir + "bad.dbf", "bad", ApolloTableType.Fox, 1);
+			Assert.False(bad.CreateExec());
 			ApolloTable e = Open(dir, "e.dbf");
+			bad.Close();
 			Assert.Equal(6, e.RecCount());
+			Assert.False(e.CreateFrom(dir + "none" + Path.DirectorySeparatorChar + "f.dbf", "f", dir + "e.dbf", ApolloTableType.Fox));
+			Assert.Equal("E", e.BaseName());
 			e.Go(2);
 			Assert.Equal("AMT", e.GetString("FIELD_NAME"));
 			Assert.Equal("N", e.GetString("FIELD_TYPE"));
