@@ -68,13 +68,13 @@ namespace Apollo
         [DllImport(SDELibrary, CharSet = CharSet.Ansi, ExactSpelling = true)]
         public static extern short sx_CreateNew(string cpFilename, string cpAlias, short iRdeType, short iNumFields);
         [DllImport(SDELibrary, CharSet = CharSet.Ansi, ExactSpelling = true)]
-        public static extern short sx_CreateNewEx(string cpFilename, string cpAlias, short iRdeType, short iNumFields, long uiMode);
+        public static extern short sx_CreateNewEx(string cpFilename, string cpAlias, short iRdeType, short iNumFields, int uiMode);
         [DllImport(SDELibrary, CharSet = CharSet.Ansi, ExactSpelling = true)]
         public static extern int sx_DbfDecrypt();
         [DllImport(SDELibrary, CharSet = CharSet.Ansi, ExactSpelling = true)]
         public static extern int sx_DbfEncrypt();
         [DllImport(SDELibrary, CharSet = CharSet.Ansi, ExactSpelling = true)]
-        public static extern void sx_DBRlockList(long[] vpVar);
+        public static extern void sx_DBRlockList(int[] vpVar);
         [DllImport(SDELibrary, CharSet = CharSet.Ansi, ExactSpelling = true)]
         public static extern void sx_Delete();
         [DllImport(SDELibrary, CharSet = CharSet.Ansi, ExactSpelling = true)]
@@ -344,7 +344,7 @@ namespace Apollo
         /// The buffer length is given by uiMaxPathLen.
         /// </summary>
         [DllImport(SDELibrary, CharSet = CharSet.Ansi, ExactSpelling = true)]
-        public static extern void sx_GetUDFPath(string cpTagName, short uiMaxPathLen);
+        public static extern void sx_GetUDFPath([MarshalAs(UnmanagedType.LPStr)] StringBuilder cpTagName, short uiMaxPathLen);
 
 
         /// <summary>
@@ -400,7 +400,7 @@ namespace Apollo
         [DllImport(SDEXLibrary, CharSet = CharSet.Ansi, ExactSpelling = true)]
         public static extern short vs_CreateNew(string cpFilename, string cpAlias, short iRdeType, short iNumFields);
         [DllImport(SDEXLibrary, CharSet = CharSet.Ansi, ExactSpelling = true)]
-        public static extern short vs_CreateNewEx(string cpFilename, string cpAlias, short iRdeType, short iNumFields, long uiMode);
+        public static extern short vs_CreateNewEx(string cpFilename, string cpAlias, short iRdeType, short iNumFields, int uiMode);
         [DllImport(SDEXLibrary, CharSet = CharSet.Ansi, ExactSpelling = true)]
         public static extern bool vs_DbfDecrypt();
         [DllImport(SDEXLibrary, CharSet = CharSet.Ansi, ExactSpelling = true)]
@@ -408,9 +408,9 @@ namespace Apollo
         [DllImport(SDEXLibrary, CharSet = CharSet.Ansi, ExactSpelling = true)]
         public static extern string vs_DBFilter();
         [DllImport(SDEXLibrary, CharSet = CharSet.Ansi, ExactSpelling = true)]
-        public static extern void vs_DBRlockList(long[] vpVar);
+        public static extern void vs_DBRlockList(int[] vpVar);
         [DllImport(SDEXLibrary, CharSet = CharSet.Ansi, ExactSpelling = true)]
-        public static extern string vs_Decrypt(string cpBuffer, string cpPassword, int iBuffLen);
+        public static extern IntPtr vs_Decrypt(string cpBuffer, string cpPassword, int iBuffLen);
         [DllImport(SDEXLibrary, CharSet = CharSet.Ansi, ExactSpelling = true)]
         public static extern void vs_Delete();
         [DllImport(SDEXLibrary, CharSet = CharSet.Ansi, ExactSpelling = true)]
@@ -424,7 +424,7 @@ namespace Apollo
         [DllImport(SDEXLibrary, CharSet = CharSet.Ansi, ExactSpelling = true)]
         public static extern bool vs_Eof();
         [DllImport(SDEXLibrary, CharSet = CharSet.Ansi, ExactSpelling = true)]
-        public static extern string vs_Encrypt(string cpBuffer, string cpPassword, int iBuffLen);
+        public static extern IntPtr vs_Encrypt(string cpBuffer, string cpPassword, int iBuffLen);
         [DllImport(SDEXLibrary, CharSet = CharSet.Ansi, ExactSpelling = true)]
         public static extern short vs_ErrorLevel(short iErrorLevel);
         [DllImport(SDEXLibrary, CharSet = CharSet.Ansi, ExactSpelling = true)]
@@ -698,7 +698,7 @@ namespace Apollo
         [DllImport(SDEXLibrary, CharSet = CharSet.Ansi, ExactSpelling = true)]
         public static extern void vs_SetUDFPath(string cpTagName);
         [DllImport(SDEXLibrary, CharSet = CharSet.Ansi, ExactSpelling = true)]
-        public static extern void vs_GetUDFPath(string cpTagName, short uiMaxPathLen);
+        public static extern void vs_GetUDFPath([MarshalAs(UnmanagedType.LPStr)] StringBuilder cpTagName, short uiMaxPathLen);
 
         // add for Reporting Server configuration
         [DllImport(SDEXLibrary, CharSet = CharSet.Ansi, ExactSpelling = true)]
@@ -1044,7 +1044,7 @@ namespace Apollo
         /// sql - Get visibility of deleted records
         /// </summary>
         [DllImport(SDEXLibrary, CharSet = CharSet.Ansi, ExactSpelling = true)]
-        public static extern String vs_sql_GetDeleted(int QueryID);
+        public static extern bool vs_sql_GetDeleted(int QueryID);
         /// <summary>
         /// sql - Enable or disable visibility of deletec records.
         /// </summary>
@@ -1240,12 +1240,12 @@ namespace Apollo
             return Marshal.PtrToStringAnsi(ApiProxi.sx_DBFilter());
         }
         /// <summary>
-        /// buffLen is passed through unchanged as the length of buffer. The result is the copied
-        /// text up to the first zero byte.
+        /// buffLen is passed through unchanged as the length of buffer. The result is the first
+        /// buffLen bytes of the returned text, zero bytes included; a null pointer throws here.
         /// </summary>
         internal static string sx_Decrypt(string buffer, string password, int buffLen)
         {
-            return Marshal.PtrToStringAnsi(ApiProxi.sx_Decrypt(buffer, password, buffLen));
+            return Marshal.PtrToStringAnsi(ApiProxi.sx_Decrypt(buffer, password, buffLen), buffLen);
         }
         internal static string sx_Descend(string keyString)
         {
@@ -1253,7 +1253,7 @@ namespace Apollo
         }
         internal static string sx_Encrypt(string buffer, string password, int buffLen)
         {
-            return Marshal.PtrToStringAnsi(ApiProxi.sx_Encrypt(buffer, password, buffLen));
+            return Marshal.PtrToStringAnsi(ApiProxi.sx_Encrypt(buffer, password, buffLen), buffLen);
         }
         internal static string sx_EvalString(string expression)
         {

@@ -57,15 +57,13 @@ namespace Apollo
 
 		public void OpenDatabaseConnection()
 		{
-			if (opened)
-			{
-				return;
-			}
-
-			// The opened check above sits outside the lock, so two callers can both pass it and
-			// run the open steps twice.
 			lock (syncRoot)
 			{
+				if (opened)
+				{
+					return;
+				}
+
 				if (accessMethod == ApolloAccessMethod.Server)
 				{
 					StringBuilder hostSB = new StringBuilder(host);
@@ -101,13 +99,13 @@ namespace Apollo
 
 		public void CloseDatabaseConnection()
 		{
-			if (!opened)
-			{
-				return;
-			}
-
 			lock (syncRoot)
 			{
+				if (!opened)
+				{
+					return;
+				}
+
 				// Queries are released before the server connection is deactivated, so none
 				// outlives its connection.
 				for (int i = 0; i < queries.Length; i++)

@@ -609,10 +609,13 @@ namespace Apollo
 			{
 				GetFocus();
 			
+				// The engine writes 32-bit record numbers.
+				int[] locks = new int[vpVar.Length];
 				if(accessMethod == ApolloAccessMethod.Local)
-					ApolloAPI.sx_DBRlockList(vpVar);
+					ApolloAPI.sx_DBRlockList(locks);
 				else
-					ApolloAPI.vs_DBRlockList(vpVar);
+					ApolloAPI.vs_DBRlockList(locks);
+				Array.Copy(locks, vpVar, locks.Length);
 			}
 		}
 		
@@ -625,7 +628,13 @@ namespace Apollo
 				if(accessMethod == ApolloAccessMethod.Local)
 					return ApolloAPI.sx_Decrypt(buffer, password, buffLen);
 				else
-					return ApolloAPI.vs_Decrypt(buffer, password, buffLen);
+				{
+					// The server's text is freed here, as the marshaller frees a string return.
+					IntPtr text = ApolloAPI.vs_Decrypt(buffer, password, buffLen);
+					string result = Marshal.PtrToStringAnsi(text, buffLen);
+					Marshal.FreeCoTaskMem(text);
+					return result;
+				}
 			}
 		}
 		public void Delete()
@@ -689,7 +698,13 @@ namespace Apollo
 				if(accessMethod == ApolloAccessMethod.Local)
 					return ApolloAPI.sx_Encrypt(buffer, password, buffLen);
 				else
-					return ApolloAPI.vs_Encrypt(buffer, password, buffLen);
+				{
+					// The server's text is freed here, as the marshaller frees a string return.
+					IntPtr text = ApolloAPI.vs_Encrypt(buffer, password, buffLen);
+					string result = Marshal.PtrToStringAnsi(text, buffLen);
+					Marshal.FreeCoTaskMem(text);
+					return result;
+				}
 			}
 		}
 		
@@ -1221,7 +1236,7 @@ namespace Apollo
 			}
 		}
 		
-		public void GetUDFPath(string udfPath, short maxBufLen)
+		public void GetUDFPath(StringBuilder udfPath, short maxBufLen)
 		{
 			lock(SyncRoot)
 			{

@@ -1012,11 +1012,11 @@ API short sx_CreateNew(const char *file, const char *alias, short type, short fi
 	return n;
 }
 
-API short sx_CreateNewEx(const char *file, const char *alias, short type, short fields, int64_t level)
+API short sx_CreateNewEx(const char *file, const char *alias, short type, short fields, int level)
 {
 	short n = sx_CreateNew(file, alias, type, fields);
 	if(n)
-		areas[n].commitlevel = (int)level;
+		areas[n].commitlevel = level;
 	return n;
 }
 
@@ -2118,7 +2118,7 @@ API short sx_LockCount(void)
 	return area ? area->lockcount : 0;
 }
 
-API void sx_DBRlockList(int64_t *list)
+API void sx_DBRlockList(int *list)
 {
 	Area *area = table();
 	int i;
@@ -2182,14 +2182,18 @@ API int sx_IsEncrypted(short record)
 	return record ? area->encrypted && !area->eof : area->encrypted;
 }
 
-/* A printable, reversible shift of the printable characters by the password. */
+/* A printable, reversible shift of the printable characters of the length bytes of buffer
+   (its text when length is not above 0) by the password. */
 static char *shift_text(const char *buffer, const char *password, int length, int direction)
 {
-	char *text = reply_text(buffer);
-	int n = strlen(text), i, k = password ? strlen(password) : 0;
+	static char *text;
+	int i, k = password ? strlen(password) : 0;
 
-	if(length <= 0 || length > n)
-		length = n;
+	if(length <= 0)
+		length = strlen(buffer);
+	text = realloc(text, length + 1);
+	memcpy(text, buffer, length);
+	text[length] = 0;
 	for(i = 0; i < length; i++)
 	{
 		unsigned char c = text[i];
@@ -2298,8 +2302,11 @@ API void sx_SetGaugeHook(int hook)
 	settings.gaugehook = hook;
 }
 
-API void sx_GetUDFPath(const char *path, short length)
+/* No UDF path is kept: the caller's buffer gets an empty one. */
+API void sx_GetUDFPath(char *path, short length)
 {
+	if(path && length > 0)
+		path[0] = 0;
 }
 
 API int sx_GetBitMap(const char *name, int hwnd)

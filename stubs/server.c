@@ -9,6 +9,19 @@
 #include <string.h>
 #include "engine.h"
 
+/* A malloc'd copy of the length bytes (the text when length is not above 0) that Encrypt and
+   Decrypt return, for the caller to free. */
+static char *copy_buffer(const char *text, int length)
+{
+	char *copy;
+
+	if(length <= 0)
+		length = strlen(text);
+	copy = malloc(length + 1);
+	memcpy(copy, text, length + 1);
+	return copy;
+}
+
 API void vs_AddDudenCollation(void)
 {
 	sx_AddDudenCollation();
@@ -134,7 +147,7 @@ API short vs_CreateNew(const char *cpFilename, const char *cpAlias, short iRdeTy
 	return sx_CreateNew(cpFilename, cpAlias, iRdeType, iNumFields);
 }
 
-API short vs_CreateNewEx(const char *cpFilename, const char *cpAlias, short iRdeType, short iNumFields, int64_t uiMode)
+API short vs_CreateNewEx(const char *cpFilename, const char *cpAlias, short iRdeType, short iNumFields, int uiMode)
 {
 	return sx_CreateNewEx(cpFilename, cpAlias, iRdeType, iNumFields, uiMode);
 }
@@ -144,7 +157,7 @@ API char *vs_DBFilter(void)
 	return strdup(sx_DBFilter());
 }
 
-API void vs_DBRlockList(int64_t *vpVar)
+API void vs_DBRlockList(int *vpVar)
 {
 	sx_DBRlockList(vpVar);
 }
@@ -161,7 +174,7 @@ API int vs_DbfEncrypt(void)
 
 API char *vs_Decrypt(const char *cpBuffer, const char *cpPassword, int iBuffLen)
 {
-	return strdup(sx_Decrypt(cpBuffer, cpPassword, iBuffLen));
+	return copy_buffer(sx_Decrypt(cpBuffer, cpPassword, iBuffLen), iBuffLen);
 }
 
 API void vs_Delete(void)
@@ -186,7 +199,7 @@ API int vs_Empty(const char *cpFieldName)
 
 API char *vs_Encrypt(const char *cpBuffer, const char *cpPassword, int iBuffLen)
 {
-	return strdup(sx_Encrypt(cpBuffer, cpPassword, iBuffLen));
+	return copy_buffer(sx_Encrypt(cpBuffer, cpPassword, iBuffLen), iBuffLen);
 }
 
 API int vs_Eof(void)
@@ -349,7 +362,7 @@ API char *vs_GetScope(short iWhichScope)
 	return strdup(sx_GetScope(iWhichScope));
 }
 
-API void vs_GetUDFPath(const char *cpTagName, short uiMaxPathLen)
+API void vs_GetUDFPath(char *cpTagName, short uiMaxPathLen)
 {
 	sx_GetUDFPath(cpTagName, uiMaxPathLen);
 }

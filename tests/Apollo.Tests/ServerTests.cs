@@ -62,6 +62,7 @@ namespace Apollo.Tests
 				t.Go(1);
 				Assert.False(t.GetBoolean("OK"));
 				Assert.False(t.EOF());
+				Assert.Equal("Pay\0 100", t.Decrypt(t.Encrypt("Pay\0 100", "key", 8), "key", 8));
 			}
 			finally
 			{

@@ -358,6 +358,9 @@ namespace Apollo.Tests
 			Assert.All(coded, c => Assert.InRange(c, ' ', '~'));
 			Assert.NotEqual(coded, t.Encrypt(plain, "other", plain.Length));
 			Assert.Equal(plain, t.Decrypt(coded, "key", coded.Length));
+			// The given length holds, past a zero byte.
+			string zero = "Pay\0 100";
+			Assert.Equal(zero, t.Decrypt(t.Encrypt(zero, "key", zero.Length), "key", zero.Length));
 			t.Close();
 			Assert.Contains("Bob", Encoding.ASCII.GetString(File.ReadAllBytes(dir + "x.dbf")));
 		}
@@ -460,7 +463,9 @@ namespace Apollo.Tests
 			t.SetTurboRead(true);
 			t.SetLockTimeout(3);
 			t.SetGaugeHook(0);
-			t.GetUDFPath("", 10);
+			StringBuilder udfPath = new StringBuilder("old", 10);
+			t.GetUDFPath(udfPath, 10);
+			Assert.Equal("", udfPath.ToString());
 			Assert.Equal(0, t.GetBitMap("NOTE", 0));
 			Assert.False(string.IsNullOrEmpty(t.Version()));
 			t.Close();
