@@ -1255,6 +1255,16 @@ namespace Apollo
         {
             return Marshal.PtrToStringAnsi(ApiProxi.sx_Encrypt(buffer, password, buffLen), buffLen);
         }
+        /// <summary>
+        /// The first length bytes of the text that vs_Encrypt or vs_Decrypt returns, zero bytes
+        /// included; the text is then freed, as the marshaller frees a string return.
+        /// </summary>
+        internal static string TakeServerText(IntPtr text, int length)
+        {
+            string result = Marshal.PtrToStringAnsi(text, length);
+            Marshal.FreeCoTaskMem(text);
+            return result;
+        }
         internal static string sx_EvalString(string expression)
         {
             return Marshal.PtrToStringAnsi(ApiProxi.sx_EvalString(expression));

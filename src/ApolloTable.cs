@@ -628,13 +628,7 @@ namespace Apollo
 				if(accessMethod == ApolloAccessMethod.Local)
 					return ApolloAPI.sx_Decrypt(buffer, password, buffLen);
 				else
-				{
-					// The server's text is freed here, as the marshaller frees a string return.
-					IntPtr text = ApolloAPI.vs_Decrypt(buffer, password, buffLen);
-					string result = Marshal.PtrToStringAnsi(text, buffLen);
-					Marshal.FreeCoTaskMem(text);
-					return result;
-				}
+					return ApolloAPI.TakeServerText(ApolloAPI.vs_Decrypt(buffer, password, buffLen), buffLen);
 			}
 		}
 		public void Delete()
@@ -698,13 +692,7 @@ namespace Apollo
 				if(accessMethod == ApolloAccessMethod.Local)
 					return ApolloAPI.sx_Encrypt(buffer, password, buffLen);
 				else
-				{
-					// The server's text is freed here, as the marshaller frees a string return.
-					IntPtr text = ApolloAPI.vs_Encrypt(buffer, password, buffLen);
-					string result = Marshal.PtrToStringAnsi(text, buffLen);
-					Marshal.FreeCoTaskMem(text);
-					return result;
-				}
+					return ApolloAPI.TakeServerText(ApolloAPI.vs_Encrypt(buffer, password, buffLen), buffLen);
 			}
 		}
 		
